@@ -1,0 +1,132 @@
+using System;
+using UnityEngine;
+using UnityEngine;
+using Boo.Lang.Runtime;
+
+[Serializable]
+public class EnterObject : MonoBehaviour
+{
+    public enter Mode;
+    private bool inVehicle;
+    private bool nextToVehicle;
+    private GameObject Vehicle;
+    private GameObject Player;
+    private GameObject Weapons;
+    public MonoBehaviour Control;
+    public MonoBehaviour Look;
+    private Camera MnCam;
+    public Camera VehicleCam;
+    
+    public virtual void Start()
+    {
+        MnCam = Camera.main;
+        Vehicle = ((Component)this.transform).gameObject;
+        ((Camera)VehicleCam.camera).enabled = false;
+        Control.SendMessage("VehicleOff");
+        Player = GameObject.FindWithTag("Player");
+        Weapons = GameObject.FindWithTag("Weapon Holder");
+    }
+    
+    public virtual void Update()
+    {
+        if (nextToVehicle && Input.GetButtonDown("Action"))
+        {
+            GetINOut();
+        }
+        if (inVehicle)
+        {
+            if (Look)
+            {
+                Look.enabled = true;
+            }
+            AdjustPlayer();
+        }        else if (!inVehicle)
+        {
+            if (Mode == enter.Vehicle)
+            {
+                Vehicle.rigidbody.velocity = Vector3.Lerp(Vehicle.rigidbody.velocity, Vector3.zero, Time.deltaTime);
+            }
+            if (Look)
+            {
+                Look.enabled = false;
+            }
+            Control.SendMessage("VehicleOff");
+        }
+    }
+    
+    public virtual void OnTriggerStay(Collider collide)
+    {
+        if (Player == null)
+        {
+            return;
+        }
+        if (collide == Player.collider)
+        {
+            nextToVehicle = true;
+        }
+    }
+    
+    public virtual void OnTriggerExit(Collider collide)
+    {
+        if (Player == null)
+        {
+            return;
+        }
+        if (collide == Player.collider)
+        {
+            nextToVehicle = false;
+        }
+    }
+    
+    public virtual void GetINOut()
+    {
+        if (!inVehicle)
+        {
+            inVehicle = true;
+            ((Camera)VehicleCam.camera).enabled = true;
+            ((AudioListener)VehicleCam.GetComponent(typeof(AudioListener))).enabled = true;
+            Control.SendMessage("VehicleOn");
+            UnityScript.Lang.UnityRuntimeServices.Invoke(Weapons.GetComponent("RayWeaponsSelect"), "deactivateWeapons", new object[0], typeof(MonoBehaviour));
+            Boo.Lang.Runtime.RuntimeServices.SetProperty(Weapons.GetComponent("RayWeaponsSelect"), "enabled", false);
+            AdjustPlayer();
+        }        else
+        {
+            inVehicle = false;
+            Boo.Lang.Runtime.RuntimeServices.SetProperty(Weapons.GetComponent("RayWeaponsSelect"), "enabled", true);
+            UnityScript.Lang.UnityRuntimeServices.Invoke(Weapons.GetComponent("RayWeaponsSelect"), "activateLast", new object[0], typeof(MonoBehaviour));
+            ((Camera)VehicleCam.camera).enabled = false;
+            ((AudioListener)VehicleCam.GetComponent(typeof(AudioListener))).enabled = false;
+            Control.SendMessage("VehicleOff");
+            Reposition();
+        }
+    }
+    
+    public virtual void Reposition()
+    {
+        if (Player == null)
+        {
+            return;
+        }
+        if (Mode == enter.Mounted)
+        {
+            Player.transform.position = Vehicle.transform.position + Vector3.right;
+            Player.transform.rotation = Quaternion.identity;
+        }
+        ((AudioListener)MnCam.GetComponent(typeof(AudioListener))).enabled = true;
+    }
+    
+    public virtual void AdjustPlayer()
+    {
+        if (Player == null)
+        {
+            return;
+        }
+        Player.transform.position = Vehicle.transform.position;
+        ((Component)MnCam).transform.localRotation = ((Component)VehicleCam).transform.localRotation;
+        ((AudioListener)MnCam.GetComponent(typeof(AudioListener))).enabled = false;
+    }
+    
+    public virtual void Main()
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public enum nadeType
+{
+	frag,
+	smoke,
+	proxMine,
+	remoteMine,
+	Impact
+}
