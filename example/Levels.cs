@@ -238,7 +238,7 @@ public static class Levels
 		Add<BoxCollider>(doll);
 		Add<Rigidbody>(doll);
 		Add<Renderer>(doll);
-		var gun = Make("RagGun", doll.transform, new Vector3(0.5f, 0, 0));
+		var gun = Make("RagGun", doll.transform, new Vector3(1, 0, 0));
 		var cam = Make("RagCam", doll.transform, new Vector3(0, 3, -6));
 		Add<Camera>(cam);
 		var rag = Add<ViralRagdoll>(doll);

@@ -200,11 +200,11 @@ public class RayAiAlly : MonoBehaviour {
 			} else
 			{
 				// Within Range, the target counts as seen only when the first collider on the line
-				// to it is tagged Player; a linecast that hits nothing leaves it false.
+				// to it has the target's tag; a linecast that hits nothing leaves it false.
 				RaycastHit hit = new RaycastHit();
 				if(Physics.Linecast(myTransform.position, Target.position, out hit))
 				{
-					if(hit.collider.gameObject.tag!="Player")
+					if(hit.collider.gameObject.tag!=Target.tag)
 					{
 						visible=false;
 					} else

@@ -185,7 +185,7 @@ public class RayAiZero : MonoBehaviour {
 		{
 			if(Vector3.Distance(Target.position, myTransform.position)>Range)
 			{
-				visible=true;
+				visible=false;
 			} else
 			{
 				// Within Range, the target counts as seen only when the first collider on the line
