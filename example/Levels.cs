@@ -90,7 +90,7 @@ public static class Levels
 		var player = Player(fx);
 		Add<ViralGuiSkin>(manager).Globalskin = new GUISkin { name = "Game Skin" };
 		var game = Add<ViralGameManager>(manager);
-		game.pauseScript = Add<RayGamePause>(manager);
+		game.pauseScript = Add<RayGamePause>(Make("Pause", manager.transform));
 
 		var spawner = Add<ViralSpawnController>(Make("Spawner"));
 		spawner.startWave = 1;
@@ -111,7 +111,8 @@ public static class Levels
 		return point;
 	}
 
-	// The enemy soldier: it walks about the player and shoots, and killing it pays points.
+	// The enemy soldier: it walks about the player and shoots, its top half animated, and killing
+	// it pays points.
 	public static GameObject Soldier()
 	{
 		var soldier = Prefab("Soldier");
@@ -123,6 +124,15 @@ public static class Levels
 		ai.gun.shotRange = 20;
 		ai.damage = 5;
 		ai.painSound = Clip("grunt");
+		var top = Make("Top", soldier.transform);
+		var animation = Add<Animation>(top);
+		foreach (var clip in new[] { "shoot", "reload", "idle", "TopLocomotion" })
+			animation.AddClip(new AnimationClip { name = clip, length = 1 }, clip);
+		var animator = Add<ViraTopAiAnimator>(top);
+		animator.shootAnimation = animation.GetClip("shoot");
+		animator.reloadAnimation = animation.GetClip("reload");
+		animator.idleAnimation = animation.GetClip("idle");
+		animator.hitTransform = top.transform;
 		var receiver = Add<RayDamageReciever>(soldier);
 		receiver.Mode = hurtType.Flesh;
 		receiver.HurtFX = Effect("Blood", 1);

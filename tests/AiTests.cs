@@ -37,17 +37,7 @@ public class AiTests
 
 	static ViralAiController Soldier(Vector3 position)
 	{
-		var prefab = Levels.Soldier();
-		var top = Levels.Make("Top", prefab.transform);
-		var animation = Levels.Add<Animation>(top);
-		foreach (var clip in new[] { "shoot", "reload", "idle", "TopLocomotion" })
-			animation.AddClip(new AnimationClip { name = clip, length = 1 }, clip);
-		var animator = Levels.Add<ViraTopAiAnimator>(top);
-		animator.shootAnimation = animation.GetClip("shoot");
-		animator.reloadAnimation = animation.GetClip("reload");
-		animator.idleAnimation = animation.GetClip("idle");
-		animator.hitTransform = top.transform;
-		var soldier = (GameObject)Object.Instantiate(prefab, position, Quaternion.identity);
+		var soldier = (GameObject)Object.Instantiate(Levels.Soldier(), position, Quaternion.identity);
 		return (ViralAiController)soldier.GetComponent(typeof(ViralAiController));
 	}
 
