@@ -228,9 +228,11 @@ public static class Levels
 
 	public static GameObject Knife(Transform parent)
 	{
-		var knife = Make("Knife", parent, new Vector3(0, 0, 0.5f));
+		var knife = Make("Knife", parent);
 		Add<Renderer>(knife);
-		Add<BoxCollider>(knife).isTrigger = true;
+		var blade = Add<BoxCollider>(knife);
+		blade.isTrigger = true;
+		blade.size = new Vector3(0.5f, 0.5f, 2);
 		Add<Animation>(knife).AddClip(new AnimationClip { name = "stab", length = 0.3f }, "stab");
 		var melee = Add<RayGunMelee>(knife);
 		melee.Name = "Knife";

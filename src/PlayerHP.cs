@@ -201,7 +201,7 @@ public class PlayerHP : MonoBehaviour
 		Regenerating = true;
 		yield return new WaitForSeconds(RegenTime);
 		int R = CHitpoints;
-		while (R < Hitpoints)
+		while (CHitpoints < Hitpoints)
 			{
 			yield return new WaitForSeconds(RegenSpeed);
 			CHitpoints ++;

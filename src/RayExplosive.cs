@@ -26,6 +26,7 @@ public class RayExplosive : MonoBehaviour
 
     public virtual IEnumerator Start()
     {
+        gameObject.AddComponent(typeof(AudioSource));
 
         // Every mode not excluded here counts as timed, so frag and smoke both take this branch.
         if (Mode != nadeType.proxMine && Mode != nadeType.remoteMine && Mode != nadeType.Impact)
@@ -35,8 +36,6 @@ public class RayExplosive : MonoBehaviour
         }
         if (Mode == nadeType.Impact)
             StartCoroutine(TimeCap());
-
-        gameObject.AddComponent(typeof(AudioSource));
 
     }
 

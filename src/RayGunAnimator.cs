@@ -35,7 +35,7 @@ public class RayGunAnimator : MonoBehaviour
         {
             gunBobber.enabled = false;
             animation.Play("reload");
-            yield return new WaitForSeconds(animation["reload"].time);
+            yield return new WaitForSeconds(animation["reload"].length);
             gunBobber.enabled = true;
         }
     }

@@ -81,7 +81,7 @@ public class RayGunMelee : MonoBehaviour
                 // DontRequireReceiver lets hits on objects with no ApplyDamage handler pass
                 // without an error.
                 colide.collider.SendMessageUpwards("ApplyDamage", Damage, SendMessageOptions.DontRequireReceiver);
-                colide.collider.SendMessageUpwards("Point", Vector3.zero, SendMessageOptions.DontRequireReceiver);
+                colide.collider.SendMessageUpwards("Point", colide.ClosestPointOnBounds(transform.position), SendMessageOptions.DontRequireReceiver);
                 	var impact2 = (GameObject) Instantiate(Blood, transform.position, transform.rotation);
             }
         }

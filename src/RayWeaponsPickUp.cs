@@ -36,7 +36,7 @@ public class RayWeaponsPickUp : MonoBehaviour
 			onTrig = true;
 			if ((Input.GetButtonDown ("Action")))
 			{
-				StartCoroutine(weaponsHolder.InsertWeapon (slot - 1, myself, count, rounds));
+				weaponsHolder.StartCoroutine(weaponsHolder.InsertWeapon (slot - 1, myself, count, rounds));
 				Kill ();
 			}
 		}

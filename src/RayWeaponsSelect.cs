@@ -213,6 +213,7 @@ public class RayWeaponsSelect : MonoBehaviour
         selecting = true;
         for (var i = 0; i < numWeapons; i++)
         {
+            if (Weapons[i] != null) Weapons[i].SendMessage("Activate", i == index ? 0 : 1);
             if (i == index)
             {
                 if (Weapons[i] != null)

@@ -45,7 +45,7 @@ public class AiTests
 	public void SoldierTurnsToThePlayerShootsItAndReloadsAnEmptyClip()
 	{
 		Arena();
-		var player = Dummy("Player", new Vector3(0, 1, 0));
+		var player = Dummy("Player", new Vector3(0, 1, 0), 2);
 		var ai = Soldier(new Vector3(12, 1, 0));
 		var top = (Animation)ai.GetComponentsInChildren(typeof(Animation))[0];
 		Game.Run(60);
