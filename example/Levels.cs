@@ -1,16 +1,19 @@
 // The game's levels, built in code as the engine would load them from its scenes, with the fields
 // that the scripts expect a level to set.
+using System;
 using UnityEngine;
 
 public static class Levels
 {
+	// In the order of their indices; the survival level stands under each name the menu loads.
+	public static readonly (string name, Action build)[] All =
+	{
+		("Title", Title), ("MainMenu", MainMenu), ("FPXPro", Survival), ("FPXLite", Survival), ("NSurvive", Survival)
+	};
+
 	public static void Register()
 	{
-		Host.AddLevel("Title", Title);
-		Host.AddLevel("MainMenu", MainMenu);
-		Host.AddLevel("FPXPro", Survival);
-		Host.AddLevel("FPXLite", Survival);
-		Host.AddLevel("NSurvive", Survival);
+		foreach (var (name, build) in All) Host.AddLevel(name, build);
 	}
 
 	public static GameObject Make(string name, Transform parent = null, Vector3 position = default(Vector3), string tag = "Untagged")
@@ -83,6 +86,8 @@ public static class Levels
 		var fx = Add<ViralFx>(manager);
 		fx.bulletHole = Effect("BulletHole", 5);
 		Add<ViralBulletHoleHelper>(fx.bulletHole);
+		Add<SphereCollider>(fx.bulletHole).isTrigger = true;
+		Add<Rigidbody>(fx.bulletHole).isKinematic = true;
 		fx.smoke = Effect("Smoke", 1);
 		var tracer = Effect("Tracer", 0.5f);
 		fx.tracer = Add<Rigidbody>(tracer);
@@ -219,7 +224,9 @@ public static class Levels
 		var pickup = Prefab("RiflePickup");
 		pickup.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
 		var solid = Add<MeshCollider>(pickup);
-		Add<SphereCollider>(pickup).isTrigger = true;
+		var reach = Add<SphereCollider>(pickup);
+		reach.isTrigger = true;
+		reach.radius = 3;
 		var weapon = Add<RayWeaponsPickUp>(pickup);
 		weapon.slot = 1;
 		weapon.avoidedCollider = new[] { solid };

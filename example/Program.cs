@@ -10,7 +10,9 @@ public static class Program
 	{
 		Levels.Register();
 		Application.LoadLevel(0);
+		Console.WriteLine("[0] level " + Levels.All[0].name);
 		string shown = null;
+		int level = 0;
 		int logged = 0;
 		string line;
 		while (!Host.Quit && (line = Console.ReadLine()) != null)
@@ -20,8 +22,9 @@ public static class Program
 			for (int i = 0; i < frames && !Host.Quit; i++)
 			{
 				Host.Frame(wait ? "" : line);
+				if (Application.loadedLevel != level) Console.WriteLine("[" + Time.frameCount + "] level " + Levels.All[level = Application.loadedLevel].name);
 				string now = string.Join(" | ", Host.Shown);
-				if (now != shown) Console.WriteLine("[" + Time.frameCount + "] " + now);
+				if (now != shown) Console.WriteLine("[" + Time.frameCount + "] " + (now == "" ? "(no GUI)" : now));
 				shown = now;
 				for (; logged < Host.Log.Count; logged++) Console.WriteLine("[" + Time.frameCount + "] " + Host.Log[logged]);
 			}

@@ -122,6 +122,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static void Log(object message) => Host.Log.Add(message == null ? "Null" : message.ToString());
+		public static void Log(object message) => Host.Log.Add(message == null || message is Object o && o == null ? "Null" : message.ToString());
 	}
 }
