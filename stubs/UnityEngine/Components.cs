@@ -55,7 +55,7 @@ namespace UnityEngine
 		public float length;
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 	public enum AnimationBlendMode { Blend, Additive }
 
 	[Serializable]

@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) : this(x, y, 0) { }
 
 		public static Vector3 zero => new Vector3(0, 0, 0);
 		public static Vector3 one => new Vector3(1, 1, 1);
@@ -49,7 +48,6 @@ namespace UnityEngine
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
 		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
-		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 		public override bool Equals(object o) => o is Vector3 v && v == this;
 		public override int GetHashCode() => x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2;
 		public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1}, {z:F1})");
@@ -195,11 +193,9 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI;
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Abs(float f) => Math.Abs(f);
 		public static float Pow(float f, float p) => (float)Math.Pow(f, p);

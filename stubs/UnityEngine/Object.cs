@@ -106,7 +106,6 @@ namespace UnityEngine
 		public int layer;
 		public readonly Transform transform;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;

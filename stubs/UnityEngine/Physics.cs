@@ -137,8 +137,8 @@ namespace UnityEngine
 		public Rigidbody rigidbody => collider.attachedRigidbody;
 	}
 
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-	public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }
+	public enum ForceMode { Force, Acceleration }
+	public enum RigidbodyConstraints { None = 0, FreezeRotation = 112 }
 
 	public class Rigidbody : Component
 	{
@@ -164,9 +164,7 @@ namespace UnityEngine
 			AddForce(away.normalized * (explosionForce * falloff));
 		}
 
-		Vector3 Change(Vector3 force, ForceMode mode) =>
-			mode == ForceMode.Acceleration ? force * 0.02f : mode == ForceMode.VelocityChange ? force
-			: mode == ForceMode.Impulse ? force / mass : force / mass * 0.02f;
+		Vector3 Change(Vector3 force, ForceMode mode) => mode == ForceMode.Acceleration ? force * 0.02f : force / mass * 0.02f;
 	}
 
 	public struct RaycastHit

@@ -73,13 +73,7 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) => Up("mouse" + button);
 	}
 
-	public enum KeyCode
-	{
-		None, Backspace, Tab, Return, Escape, Space,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		LeftShift, LeftControl, Mouse0, Mouse1, Mouse2
-	}
+	public enum KeyCode { None, Escape, Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9 }
 
 	public static class Application
 	{
