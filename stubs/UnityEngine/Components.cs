@@ -160,7 +160,6 @@ namespace UnityEngine
 	{
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		public Rect pixelInset;
-		public Texture texture;
 	}
 
 	public class TextMesh : Component

@@ -18,7 +18,7 @@ namespace UnityEngine
 		internal GUILayoutOption(float width) { this.width = width; }
 	}
 
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum ScaleMode { StretchToFill }
 
 	public static class GUI
 	{

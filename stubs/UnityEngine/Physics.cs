@@ -54,21 +54,19 @@ namespace UnityEngine
 	public class BoxCollider : Collider
 	{
 		public Vector3 size = Vector3.one;
-		public Vector3 center;
-		internal override (Vector3 min, Vector3 max) Bounds => Box(transform.TransformPoint(center), Abs(Vector3.Scale(size, transform.lossyScale)) * 0.5f);
+		internal override (Vector3 min, Vector3 max) Bounds => Box(transform.position, Abs(Vector3.Scale(size, transform.lossyScale)) * 0.5f);
 	}
 
 	public class SphereCollider : Collider
 	{
 		public float radius = 0.5f;
-		public Vector3 center;
 		internal override (Vector3 min, Vector3 max) Bounds
 		{
 			get
 			{
 				Vector3 s = Abs(transform.lossyScale);
 				float r = radius * Math.Max(s.x, Math.Max(s.y, s.z));
-				return Box(transform.TransformPoint(center), new Vector3(r, r, r));
+				return Box(transform.position, new Vector3(r, r, r));
 			}
 		}
 	}
@@ -116,10 +114,8 @@ namespace UnityEngine
 				}
 			}
 			foreach (var c in met.Distinct().ToList())
-				gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit
-				{
-					collider = c, controller = this, moveDirection = motion.normalized, point = c.ClosestPointOnBounds(transform.position)
-				}, SendMessageOptions.DontRequireReceiver);
+				gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit { collider = c, moveDirection = motion.normalized },
+					SendMessageOptions.DontRequireReceiver);
 		}
 
 		List<Collider> Blocking() => Physics.Colliders()
@@ -129,12 +125,7 @@ namespace UnityEngine
 	public class ControllerColliderHit
 	{
 		public Collider collider;
-		public CharacterController controller;
 		public Vector3 moveDirection;
-		public Vector3 point;
-		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
-		public Rigidbody rigidbody => collider.attachedRigidbody;
 	}
 
 	public enum ForceMode { Force, Acceleration }
@@ -172,9 +163,7 @@ namespace UnityEngine
 		public Collider collider;
 		public Vector3 point;
 		public Vector3 normal;
-		public float distance;
 		public Rigidbody rigidbody => collider.attachedRigidbody;
-		public Transform transform => collider.transform;
 	}
 
 	public struct ContactPoint
@@ -188,7 +177,6 @@ namespace UnityEngine
 		public ContactPoint[] contacts;
 		public Transform transform => collider.transform;
 		public GameObject gameObject => collider.gameObject;
-		public Rigidbody rigidbody => collider.attachedRigidbody;
 	}
 
 	public static class Physics
@@ -210,15 +198,9 @@ namespace UnityEngine
 			touching.Clear();
 		}
 
-		public static void IgnoreCollision(Collider collider1, Collider collider2) => IgnoreCollision(collider1, collider2, true);
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
-		{
-			if (ignore) ignored.Add(Key(collider1, collider2));
-			else ignored.Remove(Key(collider1, collider2));
-		}
+		public static void IgnoreCollision(Collider collider1, Collider collider2) => ignored.Add(Key(collider1, collider2));
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) => Raycast(origin, direction, out _, distance);
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) => Raycast(origin, direction, out hitInfo, float.PositiveInfinity);
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
 		{
 			hitInfo = default;
@@ -232,7 +214,7 @@ namespace UnityEngine
 				{
 					found = true;
 					best = t;
-					hitInfo = new RaycastHit { collider = c, distance = t, point = origin + d * t, normal = normal };
+					hitInfo = new RaycastHit { collider = c, point = origin + d * t, normal = normal };
 				}
 			}
 			return found;
