@@ -237,6 +237,7 @@ public static class Levels
 	{
 		var knife = Make("Knife", parent);
 		Add<Renderer>(knife);
+		Add<Rigidbody>(knife).isKinematic = true;
 		var blade = Add<BoxCollider>(knife);
 		blade.isTrigger = true;
 		blade.size = new Vector3(0.5f, 0.5f, 2);

@@ -221,7 +221,7 @@ public class RayAiZero : MonoBehaviour {
 		{
 			Vector3 direction = Spread();
 			// Set before any yield, so Update cannot start a second cycle; it is cleared shotSpeed
-			// seconds after the hitscan, which reaches half of Range.
+			// seconds after the hitscan, which reaches Range.
 			shooting = true;
 			audio.clip = shotSound;
 			audio.Play();
@@ -233,7 +233,7 @@ public class RayAiZero : MonoBehaviour {
 				line.emit = false;
 			}
 			RaycastHit hit = new RaycastHit();
-			if(Physics.Raycast(shotPos.transform.position, direction, out hit, Range/2)) {
+			if(Physics.Raycast(shotPos.transform.position, direction, out hit, Range)) {
 				hit.collider.SendMessageUpwards("ApplyDamage", Damage/2, SendMessageOptions.DontRequireReceiver);
 			}
 			yield return new WaitForSeconds(shotSpeed);

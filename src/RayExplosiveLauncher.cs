@@ -81,13 +81,14 @@ public class RayExplosiveLauncher : MonoBehaviour
             throwing = true;
             Vector3 pos = ThrowPos.transform.position + new Vector3(0, 0, 0.01f);
 
+            int thrown = i;
             Rigidbody release = (Rigidbody)Instantiate(explosive[i], pos, ThrowPos.transform.rotation);
             release.velocity = transform.forward * Power;
             // throwing stays true through the ThrowRate wait, which blocks both charging and
-            // release. Ammo is only taken after the wait.
+            // release. Ammo is only taken after the wait, from the type that was thrown.
             yield return new WaitForSeconds(ThrowRate);
             if (!neverEmpty)
-                counts[i] = counts[i] - 1;
+                counts[thrown] = counts[thrown] - 1;
 
 
         }

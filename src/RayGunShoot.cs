@@ -126,7 +126,7 @@ public class RayGunShoot : MonoBehaviour
         Poser.reloading = true;
         if (animator) StartCoroutine(animator.Reload());
         yield return new WaitForSeconds(reloadTime);
-        int moved = Math.Min(clipSize - clipcount, roundz);
+        int moved = Mathf.Min(clipSize - clipcount, roundz);
         clipcount += moved;
         roundz -= moved;
         Poser.reloading = false;

@@ -118,16 +118,16 @@ public class AiTests
 	}
 
 	[Fact]
-	public void DroneFiresFromHalfItsRangeOrHitsOnContact()
+	public void DroneHoldsBeyondHalfItsRangeAndHitsFromThereOrOnContact()
 	{
 		Arena();
 		var player = Dummy("Player", new Vector3(0, 1, 0));
-		var drone = Ai<RayAiZero>(new Vector3(0, 1, 25.2f), -Vector3.forward);
+		var drone = Ai<RayAiZero>(new Vector3(0, 1, 35), -Vector3.forward);
 		drone.shotSound = Levels.Clip("zap");
 		Game.Run(30);
 		Assert.Equal(8, drone.Light.intensity);
 		Assert.True(player.Life < 100);
-		Assert.True(Vector3.Distance(drone.transform.position, player.transform.position) >= 25);
+		Assert.True(Vector3.Distance(drone.transform.position, player.transform.position) >= 34);
 
 		Arena();
 		var small = Dummy("Player", new Vector3(0, 1, 0), 0.2f);

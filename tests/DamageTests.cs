@@ -192,6 +192,7 @@ public class DamageTests
 		Assert.Equal(1, Count("Twin"));
 		Assert.NotNull(killer.GetComponent(typeof(ViralTopKill)));
 		Assert.Null(GameObject.Find("Dart"));
+		Assert.NotEqual(1, chunk.KillTime);
 		Assert.InRange(chunk.KillTime, 1, 5);
 		Game.Run(41);
 		Assert.Null(GameObject.Find("Lasting"));

@@ -62,7 +62,7 @@ public class ExplosiveTests
 	}
 
 	[Fact]
-	public void HeldFire1ChargesAThrowAndTheFragExplodesAfterItsFuse()
+	public void HeldFire1ChargesAThrowThatTakesItsOwnRoundAndTheFragExplodesAfterItsFuse()
 	{
 		var launcher = Launcher(false, 2, 2);
 		Assert.Contains("Frag", Host.Shown);
@@ -74,10 +74,11 @@ public class ExplosiveTests
 		var frag = GameObject.Find("Frag(Clone)");
 		Assert.Equal(launcher.ThrowPos.position + new Vector3(0, 0, 0.01f), frag.transform.position);
 		Assert.Equal(30, frag.rigidbody.velocity.z, 3);
-		Game.Run(24);
-		Assert.Contains("Count:   2", Host.Shown);
+		Host.Frame("x");
+		Game.Run(23);
+		Assert.Equal(new[] { 2, 2 }, launcher.counts);
 		Game.Run(2);
-		Assert.Contains("Count:   1", Host.Shown);
+		Assert.Equal(new[] { 1, 2 }, launcher.counts);
 		Game.Run(25);
 		Assert.False(frag);
 		Assert.Equal(1, Count("Explosion"));

@@ -86,11 +86,11 @@ public class PickupTests
 	}
 
 	// The survival level with a shop of turrets at 400 points in front of the player, who walks
-	// into it.
+	// into it; it sits above the knife, whose touch would turn its contact off.
 	static RayPowerUp Shop()
 	{
 		Game.Load("FPXPro");
-		var shop = Levels.Add<RayPowerUp>(Levels.Make("Shop", null, new Vector3(0, 2, 3)));
+		var shop = Levels.Add<RayPowerUp>(Levels.Make("Shop", null, new Vector3(0, 3.5f, 3)));
 		Levels.Add<BoxCollider>(shop.gameObject).isTrigger = true;
 		shop.Objects = Levels.Prefab("Turret");
 		shop.sound = Levels.Clip("buy");

@@ -154,7 +154,7 @@ public class WeaponTests
 	{
 		Quiet();
 		var enemy = Target("Enemy", new Vector3(-0.4f, 2.5f, 1.2f), -1);
-		Target("Level", new Vector3(0.6f, 2.5f, 1.2f), -1);
+		Levels.Add<BoxCollider>(Levels.Make("Wall", null, new Vector3(0.6f, 2.5f, 1.2f), "Level"));
 		Game.Run(30);
 		Host.Frame("Alpha2");
 		Game.Run(30);

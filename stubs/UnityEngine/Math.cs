@@ -201,6 +201,7 @@ namespace UnityEngine
 		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
 		public static float Floor(float f) => (float)Math.Floor(f);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
+		public static int Min(int a, int b) => Math.Min(a, b);
 		public static float Repeat(float t, float length) => t - Floor(t / length) * length;
 		public static float PingPong(float t, float length) { t = Repeat(t, length * 2); return length - Abs(t - length); }
 
