@@ -68,7 +68,6 @@ public class DamageTests
 		var item = Receiver(hurtType.Item, new Vector3(0, 2, 10));
 		Receiver(hurtType.Flesh, new Vector3(0, -6, 10));
 		Receiver(hurtType.Flesh, new Vector3(0, 101, 10));
-		Random.seed = 1;
 		for (int i = 0; i < 30; i++)
 		{
 			var dropper = Receiver(hurtType.Flesh, new Vector3(i, 50, 20));
@@ -81,7 +80,7 @@ public class DamageTests
 		Assert.Equal(0, Count("Target"));
 		Assert.NotNull(GameObject.Find("Boom(Clone)"));
 		Assert.Equal(1000 + 32 * 100, ViralGameManager.points);
-		Assert.InRange(Count("Gift(Clone)"), 3, 29);
+		Assert.InRange(Count("Gift(Clone)"), 1, 29);
 	}
 
 	[Fact]

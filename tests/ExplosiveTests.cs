@@ -56,7 +56,7 @@ public class ExplosiveTests
 		launcher.explosive = new[] { Nade("Frag", nadeType.frag), Nade("Smoker", nadeType.smoke) };
 		launcher.counts = counts;
 		Game.Run(30);
-		Host.Frame("Alpha3");
+		WeaponTests.ScrollToThird();
 		Game.Run(30);
 		return launcher;
 	}

@@ -17,14 +17,22 @@ public class WeaponTests
 		GameObject.Find("Spawner").SetActive(false);
 	}
 
-	// A weapon built by a test in the holder's next slot, on the next number key.
+	// A weapon built by a test in the holder's third slot, which has no key.
 	internal static T Slot<T>(string name) where T : Component
 	{
 		var weapon = Levels.Make(name, Holder().transform);
 		Holder().Weapons = Holder().Weapons.Append(weapon).ToArray();
-		Holder().GunKey = Holder().GunKey.Append(KeyCode.Alpha1 + Holder().GunKey.Length).ToArray();
+		Holder().GunKey = Holder().GunKey.Append(KeyCode.None).ToArray();
 		Levels.Add<GunPoser>(weapon);
 		return Levels.Add<T>(weapon);
+	}
+
+	// The wheel turned from the rifle past the knife to the third slot.
+	internal static void ScrollToThird()
+	{
+		Host.Frame("Mouse_ScrollWheel=0.1");
+		Game.Run(30);
+		Host.Frame("Mouse_ScrollWheel=0.1");
 	}
 
 	// A box with 500 life that shows Hurt where it is struck; mass > 0 gives it a floating
@@ -191,7 +199,7 @@ public class WeaponTests
 		var enemy = Target("Enemy", new Vector3(0, 2.5f, 14));
 		enemy.transform.localScale = new Vector3(4, 8, 1);
 		Game.Run(30);
-		Host.Frame("Alpha3");
+		ScrollToThird();
 		Game.Run(30);
 		Assert.Contains("Power: 100", Host.Shown);
 		Game.Run(5, "Fire1");
@@ -226,7 +234,7 @@ public class WeaponTests
 		var enemy = Target("Enemy", new Vector3(0, 2.5f, 10));
 		enemy.transform.rotation = Quaternion.Euler(0, 180, 0);
 		Game.Run(30);
-		Host.Frame("Alpha3");
+		ScrollToThird();
 		Game.Run(30);
 		Host.Frame("Fire2");
 		Host.Frame("");

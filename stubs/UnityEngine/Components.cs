@@ -66,7 +66,6 @@ namespace UnityEngine
 		public bool enabled;
 		public float speed = 1;
 		public float weight;
-		public float time;
 		public int layer;
 		public WrapMode wrapMode;
 		public AnimationBlendMode blendMode;
@@ -99,7 +98,6 @@ namespace UnityEngine
 			}
 			state.enabled = true;
 			state.weight = 1;
-			state.time = 0;
 			return true;
 		}
 

@@ -50,16 +50,13 @@ namespace UnityEngine
 		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 		public override bool Equals(object o) => o is Vector3 v && v == this;
 		public override int GetHashCode() => x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2;
-		public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1}, {z:F1})");
 	}
 
 	public struct Vector2
 	{
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
-		public float magnitude => (float)Math.Sqrt(x * x + y * y);
 		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-		public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1})");
 	}
 
 	public struct Quaternion
@@ -79,7 +76,6 @@ namespace UnityEngine
 
 		public static Quaternion Euler(float x, float y, float z) =>
 			AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
-		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 
 		public static Quaternion Inverse(Quaternion q)
 		{
@@ -187,8 +183,6 @@ namespace UnityEngine
 			Vector3 t = 2 * Vector3.Cross(u, v);
 			return v + q.w * t + Vector3.Cross(u, t);
 		}
-
-		public override string ToString() => FormattableString.Invariant($"({x:F2}, {y:F2}, {z:F2}, {w:F2})");
 	}
 
 	public static class Mathf
@@ -237,7 +231,6 @@ namespace UnityEngine
 		public static bool operator !=(Color x, Color y) => !(x == y);
 		public override bool Equals(object o) => o is Color c && c == this;
 		public override int GetHashCode() => r.GetHashCode() ^ g.GetHashCode() << 2 ^ b.GetHashCode() >> 2 ^ a.GetHashCode() >> 1;
-		public override string ToString() => FormattableString.Invariant($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");
 	}
 
 	public struct Rect
@@ -249,7 +242,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rng = new System.Random();
-		public static int seed { set => rng = new System.Random(value); }
 		public static float value => (float)rng.NextDouble();
 		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
 		public static float Range(float min, float max) => min + (max - min) * (float)rng.NextDouble();

@@ -121,9 +121,7 @@ namespace UnityEngine
 		}
 
 		public string tag { get => tagName; set => tagName = value; }
-		public bool activeSelf => active;
 		public bool activeInHierarchy => active && !destroyed && (transform.parentT == null || transform.parentT.gameObject.activeInHierarchy);
-		public GameObject gameObject => this;
 
 		public void SetActive(bool value)
 		{
@@ -205,7 +203,7 @@ namespace UnityEngine
 		public GameObject gameObject => owner;
 		public Transform transform => owner.transform;
 		public string tag { get => owner.tag; set => owner.tag = value; }
-		public override string name { get => owner.name; set => owner.name = value; }
+		public override string name => owner.name;
 
 		public Component GetComponent(Type type) => owner.GetComponent(type);
 		public Component GetComponent(string type) => owner.GetComponent(type);
@@ -213,7 +211,6 @@ namespace UnityEngine
 		public bool CompareTag(string t) => owner.CompareTag(t);
 		public void SendMessage(string methodName) => owner.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
-		public void SendMessage(string methodName, SendMessageOptions options) => owner.SendMessage(methodName, options);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) => owner.SendMessage(methodName, value, options);
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) => owner.SendMessageUpwards(methodName, value, options);
 
@@ -224,7 +221,6 @@ namespace UnityEngine
 		public Animation animation => owner.animation;
 		public Light light => owner.light;
 		public Camera camera => owner.camera;
-		public GUITexture guiTexture => owner.guiTexture;
 	}
 
 	public class Behaviour : Component
@@ -308,7 +304,7 @@ namespace UnityEngine
 		public void Translate(Vector3 translation, Space relativeTo) =>
 			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
 
-		public void Rotate(Vector3 eulerAngles) => localRotation = localRot * Quaternion.Euler(eulerAngles);
+		public void Rotate(Vector3 eulerAngles) => localRotation = localRot * Quaternion.Euler(eulerAngles.x, eulerAngles.y, eulerAngles.z);
 
 		public void LookAt(Transform target) => LookAt(target.position);
 		public void LookAt(Vector3 worldPosition)
@@ -336,7 +332,7 @@ namespace UnityEngine
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum Space { World, Self }
+	public enum Space { Self }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute

@@ -8,9 +8,7 @@ namespace UnityEngine
 {
 	public class Collider : Component
 	{
-		bool isOn = true;
 		public bool isTrigger;
-		public bool enabled { get => isOn; set => isOn = value; }
 
 		public Rigidbody attachedRigidbody
 		{
@@ -22,7 +20,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal bool Live => !destroyed && isOn && gameObject.activeInHierarchy;
+		internal bool Live => !destroyed && gameObject.activeInHierarchy;
 
 		// World bounds, min and max corners.
 		internal virtual (Vector3 min, Vector3 max) Bounds => Box(transform.position, Abs(transform.lossyScale) * 0.5f);

@@ -66,14 +66,13 @@ namespace UnityEngine
 		public static bool GetButtonDown(string buttonName) => Down(buttonName);
 		public static bool GetButtonUp(string buttonName) => Up(buttonName);
 		public static bool GetKey(KeyCode key) => Held(key.ToString());
-		public static bool GetKey(string name) => Held(name);
 		public static bool GetKeyDown(KeyCode key) => Down(key.ToString());
 		public static bool GetKeyDown(string name) => Down(name);
 		public static bool GetMouseButtonDown(int button) => Down("mouse" + button);
 		public static bool GetMouseButtonUp(int button) => Up("mouse" + button);
 	}
 
-	public enum KeyCode { None, Escape, Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9 }
+	public enum KeyCode { None, Escape, Alpha1, Alpha2 }
 
 	public static class Application
 	{
