@@ -55,9 +55,7 @@ public class ExplosiveTests
 		launcher.neverEmpty = neverEmpty;
 		launcher.explosive = new[] { Nade("Frag", nadeType.frag), Nade("Smoker", nadeType.smoke) };
 		launcher.counts = counts;
-		Game.Run(30);
 		WeaponTests.ScrollToThird();
-		Game.Run(30);
 		return launcher;
 	}
 

@@ -8,7 +8,7 @@ public class WeaponTests
 	static RayGunShoot Rifle() => Game.Get<RayGunShoot>("Rifle");
 	static RayGunMelee Knife() => Game.Get<RayGunMelee>("Knife");
 	static RayWeaponsSelect Holder() => Game.Get<RayWeaponsSelect>("Weapons");
-	static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 0.001f, actual.ToString());
+	static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 0.001f);
 
 	// The survival level with its spawner off, so that no soldier comes to shoot the player.
 	internal static void Quiet()
@@ -27,12 +27,16 @@ public class WeaponTests
 		return Levels.Add<T>(weapon);
 	}
 
-	// The wheel turned from the rifle past the knife to the third slot.
+	// The level started, then the wheel turned from the rifle past the knife to the third slot,
+	// each selection let finish.
 	internal static void ScrollToThird()
 	{
-		Host.Frame("Mouse_ScrollWheel=0.1");
+		for (int turn = 0; turn < 2; turn++)
+		{
+			Game.Run(30);
+			Host.Frame("Mouse_ScrollWheel=0.1");
+		}
 		Game.Run(30);
-		Host.Frame("Mouse_ScrollWheel=0.1");
 	}
 
 	// A box with 500 life that shows Hurt where it is struck; mass > 0 gives it a floating
@@ -198,9 +202,7 @@ public class WeaponTests
 		var crate = Target("Untagged", new Vector3(0, 2.5f, 5), 2);
 		var enemy = Target("Enemy", new Vector3(0, 2.5f, 14));
 		enemy.transform.localScale = new Vector3(4, 8, 1);
-		Game.Run(30);
 		ScrollToThird();
-		Game.Run(30);
 		Assert.Contains("Power: 100", Host.Shown);
 		Game.Run(5, "Fire1");
 		Assert.True(gun.Laser.emit);
@@ -233,9 +235,7 @@ public class WeaponTests
 		var heavy = Target("Untagged", new Vector3(0, 2.5f, 5), 600);
 		var enemy = Target("Enemy", new Vector3(0, 2.5f, 10));
 		enemy.transform.rotation = Quaternion.Euler(0, 180, 0);
-		Game.Run(30);
 		ScrollToThird();
-		Game.Run(30);
 		Host.Frame("Fire2");
 		Host.Frame("");
 		Assert.Null(heavy.GetComponent(typeof(SimpleDamageGiver)));
