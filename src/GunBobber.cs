@@ -24,7 +24,8 @@ public class GunBobber : MonoBehaviour
     Vector3 originalPos;
 
     /// <summary>
-    /// 0 means the gun is heading to desiredPosition and 1 means it is heading to its negation;
+    /// 0 means the gun is heading to desiredPosition and 1 means it is heading to its mirror about
+    /// the rest position;
     /// SwayGun flips it once the gun is within 0.01 units.
     /// </summary>
     int swayTarget;
@@ -232,8 +233,8 @@ public class GunBobber : MonoBehaviour
         }
         else if (swayTarget == 1)
         {
-            if (Vector3.Distance(myTransform.localPosition, -desiredPosition) >= 0.01f)
-                myTransform.localPosition = Vector3.Slerp(myTransform.localPosition, -desiredPosition, Time.smoothDeltaTime * currentSwaySpeed);
+            if (Vector3.Distance(myTransform.localPosition, originalPos * 2 - desiredPosition) >= 0.01f)
+                myTransform.localPosition = Vector3.Slerp(myTransform.localPosition, originalPos * 2 - desiredPosition, Time.smoothDeltaTime * currentSwaySpeed);
             else
                 swayTarget = 0;
         }

@@ -116,7 +116,7 @@ public class PlayerHP : MonoBehaviour
 				falling = false;
 				if(!(Y - YY <= 5))
 					{
-					ApplyDamage((int) Mathf.Abs(Y * 0.5f));
+					ApplyDamage((int) Mathf.Abs((Y - YY) * 0.5f));
 					Y = 0;
 					}
 				}

@@ -82,10 +82,10 @@ public class RayAiAlly : MonoBehaviour {
 	public void CheckGrounded () {
 		RaycastHit hit = new RaycastHit();
 
-		// Casts 2 units along the object's own up axis. On a hit, the x and z quaternion
+		// Casts 2 units down, against the object's own up axis. On a hit, the x and z quaternion
 		// components ease toward the rotation that turns world up onto the hit normal; otherwise
 		// they ease toward zero. Both use a rate of deltaTime*5.
-		if(Physics.Raycast(myTransform.position, myTransform.up, out hit, 2)) {
+		if(Physics.Raycast(myTransform.position, -myTransform.up, out hit, 2)) {
 		    Quaternion rotation = Quaternion.FromToRotation(Vector3.up, hit.normal);
 
 		    float x = Mathf.Lerp(myTransform.rotation.x, rotation.x, Time.deltaTime * 5);
@@ -247,7 +247,7 @@ public class RayAiAlly : MonoBehaviour {
 			}
 			RaycastHit hit = new RaycastHit();
 			if(Physics.Raycast(shotPos.transform.position, direction, out hit, Range/2)) {
-				hit.collider.SendMessageUpwards("ApplyDamage", Damage/2, SendMessageOptions.DontRequireReceiver);
+				hit.collider.SendMessageUpwards("ApplyDamage", Mathf.CeilToInt(Damage/2f), SendMessageOptions.DontRequireReceiver);
 			}
 			yield return new WaitForSeconds(shotSpeed);
 			shooting = false;

@@ -78,10 +78,10 @@ public class RayAiZero : MonoBehaviour {
 	public void CheckGrounded () {
 		RaycastHit hit = new RaycastHit();
 
-		// Casts 0.5 units along the object's up axis. The x and z quaternion components ease
+		// Casts 0.5 units down, against the object's up axis. The x and z quaternion components ease
 		// toward the hit normal's rotation on a hit, otherwise toward zero, at a rate of
 		// deltaTime*15.
-		if(Physics.Raycast(myTransform.position, myTransform.up, out hit, 0.5f)) {
+		if(Physics.Raycast(myTransform.position, -myTransform.up, out hit, 0.5f)) {
 		    Quaternion rotation = Quaternion.FromToRotation(Vector3.up, hit.normal);
 
 		    float x = Mathf.Lerp(myTransform.rotation.x, rotation.x, Time.deltaTime * 15);
@@ -234,7 +234,7 @@ public class RayAiZero : MonoBehaviour {
 			}
 			RaycastHit hit = new RaycastHit();
 			if(Physics.Raycast(shotPos.transform.position, direction, out hit, Range)) {
-				hit.collider.SendMessageUpwards("ApplyDamage", Damage/2, SendMessageOptions.DontRequireReceiver);
+				hit.collider.SendMessageUpwards("ApplyDamage", Mathf.CeilToInt(Damage/2f), SendMessageOptions.DontRequireReceiver);
 			}
 			yield return new WaitForSeconds(shotSpeed);
 			shooting = false;
@@ -251,7 +251,7 @@ public class RayAiZero : MonoBehaviour {
 	}
 	
 	public new void OnCollisionStay (Collision colide) {
-		Patrol();
+		NextPos = Patrol();
 	}
 	
 	public Vector3 Patrol () {

@@ -54,7 +54,11 @@ public class RayDamageReciever : MonoBehaviour
 			}
 
 		// killing because my body is falling out of world bounds
-		if(transform.position.y < -5 || transform.position.y > 100) Kill();
+		if(transform.position.y < -5 || transform.position.y > 100)
+			{
+			x = UnityEngine.Random.Range(0, 30);
+			Kill();
+			}
 
 		// if i do have an hp display, yay for display hp - otherwise  i dont need hp to see outside my GameObject
 		if(hpDisplay) hpShower.text = Life.ToString();

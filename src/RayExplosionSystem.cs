@@ -89,10 +89,10 @@ public class RayExplosionSystem : MonoBehaviour
 	public virtual void sprayChunks ()
 	{
 		for(int i = 0; i < chunkCount; i++){
-			int rand;
+			float rand;
 			Vector3 Direction = UnityEngine.Random.insideUnitSphere * 5;
-			rand = (int)UnityEngine.Random.Range(-0.5f, 0.5f);
-			var Position = new Vector3(Pos.x + rand, Pos.y + i / 2 / chunkCount, Pos.z + rand);
+			rand = UnityEngine.Random.Range(-0.5f, 0.5f);
+			var Position = new Vector3(Pos.x + rand, Pos.y + i / 2f / chunkCount, Pos.z + rand);
 			var chunk = (Rigidbody)UnityEngine.Object.Instantiate(this.chunk, Position, UnityEngine.Random.rotation);
 			chunk.AddForce(Direction * 5);
 			chunk.velocity = Direction*5;
@@ -120,7 +120,7 @@ public class RayExplosionSystem : MonoBehaviour
 			{
 				float g = 1f - UnityEngine.Mathf.Clamp01(rangeMod / ((SphereCollider)this.transform.collider).radius);
 				g = g * Damage;
-				colliders[i].collider.SendMessageUpwards("ApplyDamage", g, SendMessageOptions.DontRequireReceiver);
+				colliders[i].collider.SendMessageUpwards("ApplyDamage", (int) g, SendMessageOptions.DontRequireReceiver);
 				colliders[i].collider.SendMessageUpwards("Point", colliders[i].transform.position, SendMessageOptions.DontRequireReceiver);
 			}
 		}

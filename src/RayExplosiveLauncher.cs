@@ -33,8 +33,8 @@ public class RayExplosiveLauncher : MonoBehaviour
 
     public virtual void Awake()
     {
-        deselectWeapon();
         Poser = (GunPoser)GetComponent(typeof(GunPoser));
+        deselectWeapon();
 
         Power = MinSpeed;
         count = counts[i];

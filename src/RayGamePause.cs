@@ -27,13 +27,13 @@ public class RayGamePause : MonoBehaviour
 	{
 		if (pause)
 		{
-			this.weaponHolder.SendMessage("pauseWeapon", SendMessageOptions.DontRequireReceiver);
+			if (this.weaponHolder) this.weaponHolder.SendMessage("pauseWeapon", SendMessageOptions.DontRequireReceiver);
 			Time.timeScale = 0f;
 			this.paused = true;
 		}
 		else
 		{
-			this.weaponHolder.SendMessage("unpauseWeapon", SendMessageOptions.DontRequireReceiver);
+			if (this.weaponHolder) this.weaponHolder.SendMessage("unpauseWeapon", SendMessageOptions.DontRequireReceiver);
 			Time.timeScale = 1f;
 			this.paused = false;
 		}

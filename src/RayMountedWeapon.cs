@@ -74,8 +74,8 @@ public class RayMountedWeapon : MonoBehaviour
 
 	public virtual IEnumerator FireProjectile ()
 	{ // fires a projectile NOT a raycast
-		nextFire = 1;
 		if (ammo > 0) {
+			nextFire = 1;
 			audio.PlayOneShot (Sound);
 				Rigidbody projectile = (Rigidbody)Instantiate(bullet, shootPos.position, shootPos.rotation);
 				projectile.AddRelativeForce(Vector3.forward *range);
@@ -94,10 +94,10 @@ public class RayMountedWeapon : MonoBehaviour
 
 	public virtual IEnumerator Fire ()
 	{ // fires a raycast
-		nextFire = 1;
 		Vector3 direction= Spread ();
 		RaycastHit hit;
 		if (ammo > 0) {
+			nextFire = 1;
 			audio.PlayOneShot (Sound);
 			if (Physics.Raycast (shootPos.position, direction, out hit, range)) {
 

@@ -152,6 +152,7 @@ public class RayWeaponsSelect : MonoBehaviour
 				((RayWeaponsPickUp)gundrop.GetComponent(typeof(RayWeaponsPickUp))).rounds = ((RayGunShoot)Weapons[pos].GetComponent(typeof(RayGunShoot))).roundz;
 			}
 			Destroy(Weapons[pos]);
+			selectionType = -1;
 		}
 		removing = false;
 	}
@@ -172,6 +173,7 @@ public class RayWeaponsSelect : MonoBehaviour
     {
         Debug.Log(Weapons[pos]);
         if (Weapons[pos] != null) RemoveWeapon(pos);
+        if (Weapons[pos] != null && SlotConflict(pos)) Destroy(Weapons[pos]);
         adding = true;
 
         GameObject temp = (GameObject)Instantiate(gun, myTransform.localPosition - new Vector3(0,0,1), myTransform.localRotation);
@@ -309,7 +311,7 @@ public class RayWeaponsSelect : MonoBehaviour
             else if (selectionType == 3)
             {
                 GUI.Box(new Rect(Screen.width - 190, Screen.height - 66, 100, 20), new GUIContent("Ammo: " + "0" + "~" + "0"));
-                GUI.Box(new Rect(Screen.width - 190, Screen.height - 45, 100, 20), new GUIContent("Mode:  " + "Melee"));
+                GUI.Box(new Rect(Screen.width - 190, Screen.height - 45, 100, 20), new GUIContent("Mode:  " + "Explosive"));
             }
         }
     }

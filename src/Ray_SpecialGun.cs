@@ -163,7 +163,7 @@ public class RaySpecialGun : MonoBehaviour
 					Gravity.rigid = null;
 					if (Gravity.pushDamage)
 					{
-						hit.collider.SendMessageUpwards ("ApplyDamage", Damage, SendMessageOptions.DontRequireReceiver);
+						hit.collider.SendMessageUpwards ("ApplyDamage", (int) Damage, SendMessageOptions.DontRequireReceiver);
 						hit.collider.SendMessageUpwards ("Point", hit.point, SendMessageOptions.DontRequireReceiver);
 					}
 					Power -= 0.05f;

@@ -22,7 +22,7 @@ public class SimpleDamageGiver : MonoBehaviour
 		if (col.collider.transform.root.tag == "Enemy")
 		{
 			// A target without ApplyDamage is silently ignored.
-			col.collider.SendMessage("ApplyDamage", (object)this.damage, SendMessageOptions.DontRequireReceiver);
+			col.collider.SendMessage("ApplyDamage", (int)this.damage, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 

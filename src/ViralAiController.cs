@@ -57,9 +57,11 @@ public class ViralAiController : MonoBehaviour
 		if (gun.clipCount <= 0)
 		{
 			reloading = true;
+			gun.onShot = true;
 			yield return new WaitForSeconds(gun.reloadTime);
 			gun.clipCount = gun.clip;
 			reloading = false;
+			gun.onShot = false;
 			yield break;
 		}
 		shooting = true;
@@ -75,7 +77,7 @@ public class ViralAiController : MonoBehaviour
 		}
 		if (Physics.Raycast(gun.shootPos.position, direction, out hit, gun.shotRange * 2f) && hit.collider.CompareTag("Player"))
 		{
-			hit.collider.SendMessage("ApplyDamage", damage);
+			hit.collider.SendMessage("ApplyDamage", (int) damage);
 		}
 		gun.clipCount -= 1;
 		yield return new WaitForSeconds(gun.fireRate);
@@ -155,7 +157,7 @@ public class ViralAiController : MonoBehaviour
 			else
 			{
 				moveSpeed = Mathf.Lerp(moveSpeed, walkSpeed * 0.5f, Time.deltaTime * 0.8f);
-				controller.Move(new Vector3(0f, 0f, -1f) * Time.deltaTime * moveSpeed);
+				controller.Move(-forward * Time.deltaTime * moveSpeed);
 			}
 		}
 		else

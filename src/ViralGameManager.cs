@@ -15,6 +15,7 @@ public class ViralGameManager : MonoBehaviour
     private int totalEnemies;
     public RayGamePause pauseScript;
     private float startTime;
+    private bool leaving;
     
     public ViralGameManager()
     {
@@ -34,8 +35,9 @@ public class ViralGameManager : MonoBehaviour
         {
             died = true;
         }
-        if (won || died)
+        if ((won || died) && !leaving)
         {
+            leaving = true;
             this.StartCoroutine_Auto(LoadMainMenu());
         }
     }

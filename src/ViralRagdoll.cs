@@ -57,7 +57,7 @@ public class ViralRagdoll : MonoBehaviour
 		foreach(Renderer i in (IEnumerable) Renderers)
 			{
 			Color fade = i.material.color;
-			fade.a = Mathf.Lerp(fade.a, 0, 100 * Time.deltaTime);
+			fade.a = Mathf.Lerp(fade.a, 0, Time.deltaTime);
 			i.material.color = fade;
 			}
 		}

@@ -22,7 +22,7 @@ public class ViralToRagdoll : MonoBehaviour
         var rigidbodys = transform.GetComponentsInChildren(typeof(Rigidbody));
         for (int i = 0; i < rigidbodys.Length; i++)
         {
-            var dir = new Vector3(UnityEngine.Random.Range(-1, 1), UnityEngine.Random.Range(0, 1), UnityEngine.Random.Range(-1, 1));
+            var dir = new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(-1f, 1f));
             ((Rigidbody)rigidbodys[i]).AddForce(dir * ragPush * ((Rigidbody)rigidbodys[i]).mass);
             ((Rigidbody)rigidbodys[i]).AddRelativeTorque(dir * ragPush * ((Rigidbody)rigidbodys[i]).mass, ForceMode.Acceleration);
         }
@@ -35,7 +35,7 @@ public class ViralToRagdoll : MonoBehaviour
         foreach (Renderer theR_iterator in (IEnumerable)Renderers)
         {
             theR = theR_iterator;
-            var lerpy = Mathf.Lerp(theR.material.color.a, 0, 100 * Time.deltaTime);
+            var lerpy = Mathf.Lerp(theR.material.color.a, 0, Time.deltaTime);
             var color = theR.material.color;
             var lv = color;
             float lvA = lv.a = lerpy;

@@ -31,7 +31,6 @@ public class AiTests
 		var ai = Levels.Add<T>(go);
 		typeof(T).GetField(typeof(T) == typeof(RayAiZero) ? "Light" : "lightSource").SetValue(ai, Levels.Add<Light>(go));
 		typeof(T).GetField("shotPos").SetValue(ai, go.transform);
-		typeof(T).GetField("Damage").SetValue(ai, 10);
 		return ai;
 	}
 
@@ -58,6 +57,7 @@ public class AiTests
 		Assert.Equal(AnimationBlendMode.Additive, top["reload"].blendMode);
 		Assert.Contains(top.transform, top["shoot"].mixingTransforms);
 
+		ai.gun.clip = 3;
 		ai.gun.clipCount = 0;
 		Game.Run(10);
 		Assert.True(ai.reloading);
@@ -65,7 +65,10 @@ public class AiTests
 		Assert.False(top["shoot"].enabled);
 		Game.Run((int)(ai.gun.reloadTime / 0.02f));
 		Assert.False(ai.reloading);
-		Assert.True(ai.gun.clipCount > 25);
+		Assert.True(ai.gun.clipCount > 0);
+		Game.Run(25);
+		Assert.True(ai.reloading);
+		Assert.Equal(0, ai.gun.clipCount);
 	}
 
 	[Fact]
@@ -204,8 +207,8 @@ public class AiTests
 			Assert.NotNull(weapon.GetComponent(typeof(BoxCollider)));
 		}
 		Assert.NotEqual(Vector3.zero, doll.rigidbody.angularVelocity);
-		Assert.True(doll.renderer.material.color.a < 0.5f);
-		Assert.True(other.renderer.material.color.a < 0.5f);
+		Assert.InRange(doll.renderer.material.color.a, 0.9f, 0.99f);
+		Assert.InRange(other.renderer.material.color.a, 0.9f, 0.99f);
 		Assert.Null(rag.ragCam.transform.parent);
 		Assert.Equal(doll.transform, ((SmoothFollow)rag.ragCam.GetComponent(typeof(SmoothFollow))).target);
 		Assert.True(Vector3.Dot(rag.ragCam.transform.forward, (doll.transform.position - rag.ragCam.transform.position).normalized) > 0.99f);

@@ -49,7 +49,6 @@ public class ExplosiveTests
 	{
 		WeaponTests.Quiet();
 		var launcher = WeaponTests.Slot<RayExplosiveLauncher>("Launcher");
-		launcher.Poser = (GunPoser)launcher.GetComponent(typeof(GunPoser));
 		launcher.ThrowPos = Levels.Make("ThrowPos", launcher.transform, new Vector3(0, 0, 1)).transform;
 		launcher.Speed = 30;
 		launcher.neverEmpty = neverEmpty;
@@ -160,7 +159,7 @@ public class ExplosiveTests
 		Assert.Equal(4, explosion.light.intensity);
 		Assert.True(explosion.audio.isPlaying);
 		Assert.Equal(25, Count("Chunk"));
-		Assert.Equal(new[] { 492, 496, 500 }, new[] { near.Life, far.Life, outside.Life });
+		Assert.Equal(new[] { 492, 497, 500 }, new[] { near.Life, far.Life, outside.Life });
 		Assert.Equal(new[] { 1.12f, 0.24f, 0 }, new[] { near, far, outside }.Select(target => (float)System.Math.Round(target.rigidbody.velocity.x, 3)));
 		Game.Run(50);
 		Assert.Equal(0, Count("Chunk"));

@@ -124,5 +124,11 @@ public class MenuTests
 		Game.Run(5);
 		PlayerHP.dead = true;
 		Assert.Equal(1, Paused("escape").x);
+
+		Host.Reset();
+		Host.AddLevel("NoHolder", () => Levels.Add<RayGamePause>(Levels.Make("Pause")));
+		Application.LoadLevel("NoHolder");
+		Game.Run(2);
+		Assert.DoesNotContain(Host.Log, line => line.StartsWith("Error"));
 	}
 }

@@ -28,8 +28,11 @@ public class PlayerTests
 	public void InputWalksTurnsAndJumpsThePlayer()
 	{
 		Game.Load("FPXPro");
+		var model = GameObject.Find("RifleModel").transform;
+		var rest = model.localPosition = new Vector3(0, -0.2f, 0.3f);
 		Game.Run(30, "Vertical=1");
 		Assert.InRange(Position().z, 2, 4);
+		Assert.True(Vector3.Distance(rest, model.localPosition) < 0.03f);
 		Game.Run(2, "Mouse_X=1 Mouse_Y=-1");
 		Assert.Equal(30, Player().transform.rotation.eulerAngles.y, 1);
 		Assert.Equal(30, Camera.main.transform.rotation.eulerAngles.x, 1);
@@ -131,9 +134,10 @@ public class PlayerTests
 		for (int i = 0; i < 10; i++, Host.Frame(""))
 			Assert.Equal("[100]", Bar());
 
-		foreach (var (height, bar) in new[] { (6, "[100]"), (12, "[95]") })
+		foreach (var (height, bar) in new[] { (6, "[100]"), (62, "[96]") })
 		{
 			Game.Load("FPXPro");
+			Levels.Add<BoxCollider>(Levels.Make("Floor", null, new Vector3(0, 49.5f, 0))).size = new Vector3(10, 1, 10);
 			Player().transform.position = new Vector3(0, height, 0);
 			Game.Run(80);
 			Assert.Equal(bar, Bar());

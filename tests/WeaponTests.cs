@@ -108,6 +108,7 @@ public class WeaponTests
 		Game.Run(25);
 		Host.Frame("Fire1");
 		Host.Frame("DropGun");
+		Assert.DoesNotContain(Host.Shown, s => s.StartsWith("Ammo"));
 		var pickup = Game.Get<RayWeaponsPickUp>("RiflePickup(Clone)");
 		Assert.Equal(new[] { 29, 90 }, new[] { pickup.count, pickup.rounds });
 		Assert.Null(GameObject.Find("Rifle"));
@@ -122,6 +123,17 @@ public class WeaponTests
 		Game.Run(25);
 		Assert.True(Knife().gunActive);
 		Assert.Contains("Arm:  Knife", Host.Shown);
+
+		// A pickup for the knife's permanent slot takes the knife's place.
+		Host.Frame("Alpha1");
+		Game.Run(25);
+		Host.Frame("DropGun");
+		Game.Get<RayWeaponsPickUp>("RiflePickup(Clone)").slot = 2;
+		Game.Run(10, "Vertical=1");
+		Host.Frame("Action");
+		Game.Run(25);
+		Assert.Null(GameObject.Find("Knife"));
+		Assert.Contains("Arm:  Rifle", Host.Shown);
 	}
 
 	[Fact]
@@ -221,7 +233,7 @@ public class WeaponTests
 		Assert.Equal(16, crate.rigidbody.velocity.z, 0);
 		Assert.Equal(102.75f, giver.damage, 2);
 		Game.Run(49);
-		Assert.Equal(397, enemy.Life);
+		Assert.Equal(398, enemy.Life);
 		Assert.True(giver);
 		Game.Run(2);
 		Assert.False(giver);
