@@ -14,11 +14,11 @@ public class CamBobber : MonoBehaviour {
 	public MouseLook lookY;
 	public MouseLook lookX;
 	
-	public new void Awake () {
+	public void Awake () {
 		me = transform;
 	}
 	
-	public new void LateUpdate () {
+	public void LateUpdate () {
 		lookY.rotationY = (lookY.rotationY + Mathf.Sin(Time.time) * 
             Time.smoothDeltaTime * 0.25f);
 		lookX.rotationX = (lookX.rotationX + Mathf.Sin(Time.time * 0.5f) * 

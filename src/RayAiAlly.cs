@@ -5,8 +5,6 @@
  * charges for contact damage or hangs back and fires hitscan shots through the ShootProjectile
  * coroutine.
  */
-using Boo.Lang.Environments;
-using Boo.Lang;
 using UnityEngine;
 using System.Collections;
 
@@ -53,7 +51,7 @@ public class RayAiAlly : MonoBehaviour {
 		Speed = 5;
 	}
 
-	public new void Awake () {
+	public void Awake () {
 		// Adds the AudioSource that ShootProjectile plays shotSound through.
 		gameObject.AddComponent("AudioSource");
 		if(line!=null)
@@ -110,7 +108,7 @@ public class RayAiAlly : MonoBehaviour {
 		}
 	}
 	
-	public new void Update () {
+	public void Update () {
 		CheckGrounded();
 		if(Target==null)
 		{
@@ -263,7 +261,7 @@ public class RayAiAlly : MonoBehaviour {
 		return shotPos.transform.TransformDirection(new Vector3(spreadX, spreadY, i));
 	}
 	
-	public new void OnCollisionStay (Collision colide) {
+	public void OnCollisionStay (Collision colide) {
 	}
 	
 	public Vector3 FollowPlayer () {

@@ -5,8 +5,6 @@
  * distance while firing hitscan shots through the ShootProjectile coroutine or closes in for
  * contact damage; the shooting flag keeps at most one shot cycle running.
  */
-using Boo.Lang.Environments;
-using Boo.Lang;
 using UnityEngine;
 using System.Collections;
 
@@ -49,7 +47,7 @@ public class RayAiZero : MonoBehaviour {
 		Speed = 5;
 	}
 
-	public new void Awake () {
+	public void Awake () {
 		gameObject.AddComponent("AudioSource");
 		if(line!=null)
 		{
@@ -106,7 +104,7 @@ public class RayAiZero : MonoBehaviour {
 		}
 	}
 	
-	public new void Update () {
+	public void Update () {
 		CheckGrounded();
 		if(Target==null)
 		{
@@ -250,7 +248,7 @@ public class RayAiZero : MonoBehaviour {
 		return shotPos.transform.TransformDirection(new Vector3(spreadX, spreadY, i));
 	}
 	
-	public new void OnCollisionStay (Collision colide) {
+	public void OnCollisionStay (Collision colide) {
 		NextPos = Patrol();
 	}
 	

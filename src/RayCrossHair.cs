@@ -3,8 +3,6 @@
  * non-zero and smaller at rest. It grows further while shooting is set and hides while Sights or
  * Run is held. It turns red when a forward ray hits an Enemy-tagged collider.
  */
-using Boo.Lang.Environments;
-using Boo.Lang;
 using UnityEngine;
 
 [System.Serializable]
@@ -33,7 +31,7 @@ public class RayCrossHair : MonoBehaviour {
 		guiSize = 0.1f;
 	}
 
-	public new void Start () {
+	public void Start () {
 		if(useCrossHair)
 		{
 			if(guiCrosshair==null)
@@ -50,7 +48,7 @@ public class RayCrossHair : MonoBehaviour {
 		}
 	}
 	
-	public new void Update () {
+	public void Update () {
 		if(guiCrosshair)
 		{
 			if(!Input.GetButton("Sights") && !Input.GetButton("Run"))

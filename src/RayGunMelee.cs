@@ -6,10 +6,6 @@
  */
 using System;
 using System.Collections;
-using System.Collections.Generic;
-using UnityScript;
-using Boo.Lang;
-using UnityScript.Lang;
 using UnityEngine;
 
 [Serializable]

@@ -12,15 +12,15 @@ using UnityEngine;
 public class Title : MonoBehaviour {
 	public bool isQuit;
 	
-	public new void OnMouseEnter () {
+	public void OnMouseEnter () {
 		renderer.material.color = Color.red;
 	}
 	
-	public new void OnMouseExit () {
+	public void OnMouseExit () {
 		renderer.material.color = Color.white;
 	}
 	
-	public new void OnMouseUp () {
+	public void OnMouseUp () {
 		if(isQuit==true) Application.Quit();
 		else
 		{
@@ -28,7 +28,7 @@ public class Title : MonoBehaviour {
 		}
 	}
 	
-	public new void Update () {
+	public void Update () {
 		if(Input.GetKey(KeyCode.Escape)) Application.Quit();
 	}
 	

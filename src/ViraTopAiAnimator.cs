@@ -1,9 +1,5 @@
 using System;
-using System.Runtime.CompilerServices;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class ViraTopAiAnimator : MonoBehaviour

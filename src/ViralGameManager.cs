@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using UnityEngine;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class ViralGameManager : MonoBehaviour

@@ -1,11 +1,6 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 
 [Serializable]
 public class ViralSpawnController : MonoBehaviour
