@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class EnterObject : MonoBehaviour
@@ -85,14 +84,14 @@ public class EnterObject : MonoBehaviour
             ((Camera)VehicleCam.camera).enabled = true;
             ((AudioListener)VehicleCam.GetComponent(typeof(AudioListener))).enabled = true;
             Control.SendMessage("VehicleOn");
-            UnityScript.Lang.UnityRuntimeServices.Invoke(Weapons.GetComponent("RayWeaponsSelect"), "deactivateWeapons", new object[0], typeof(MonoBehaviour));
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(Weapons.GetComponent("RayWeaponsSelect"), "enabled", false);
+            ((RayWeaponsSelect)Weapons.GetComponent(typeof(RayWeaponsSelect))).deactivateWeapons();
+            ((RayWeaponsSelect)Weapons.GetComponent(typeof(RayWeaponsSelect))).enabled = false;
             AdjustPlayer();
         }        else
         {
             inVehicle = false;
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(Weapons.GetComponent("RayWeaponsSelect"), "enabled", true);
-            UnityScript.Lang.UnityRuntimeServices.Invoke(Weapons.GetComponent("RayWeaponsSelect"), "activateLast", new object[0], typeof(MonoBehaviour));
+            ((RayWeaponsSelect)Weapons.GetComponent(typeof(RayWeaponsSelect))).enabled = true;
+            ((RayWeaponsSelect)Weapons.GetComponent(typeof(RayWeaponsSelect))).activateLast();
             ((Camera)VehicleCam.camera).enabled = false;
             ((AudioListener)VehicleCam.GetComponent(typeof(AudioListener))).enabled = false;
             Control.SendMessage("VehicleOff");

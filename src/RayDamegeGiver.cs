@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class RayDamegeGiver : MonoBehaviour
@@ -51,13 +50,13 @@ public class RayDamegeGiver : MonoBehaviour
 		{
 		// get hitpos, collider and radius to find all colliders on area
 		Vector3 HitPos = transform.position;
-		Collider[] Col = Physics.OverlapSphere(HitPos, RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(transform.collider, "radius")));
+		Collider[] Col = Physics.OverlapSphere(HitPos, ((SphereCollider)transform.collider).radius);
 		foreach(Collider i in Col)
 			{
 			if(!i) continue;
 
 			// in case i have a rigidbody, apply explosion force on it
-			if(i.rigidbody) i.rigidbody.AddExplosionForce(Power, HitPos, RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(transform.collider, "radius")), 3f);
+			if(i.rigidbody) i.rigidbody.AddExplosionForce(Power, HitPos, ((SphereCollider)transform.collider).radius, 3f);
 
 			// only damage me if i'm a collider
 			if(i.collider)
@@ -67,7 +66,7 @@ public class RayDamegeGiver : MonoBehaviour
 				float Distance = Vector3.Distance(ClosestCollider, HitPos);
 
 				// hiear closer == more damage // nifty math coding lol
-				float DamageTaken = 1f - Mathf.Clamp01(RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Division", Distance, UnityScript.Lang.UnityRuntimeServices.GetProperty(transform.collider, "radius"))));
+				float DamageTaken = 1f - Mathf.Clamp01(Distance / ((SphereCollider)transform.collider).radius);
 
 				// apply damage
 				DamageTaken *= Damage;

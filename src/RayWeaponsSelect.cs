@@ -204,7 +204,7 @@ public class RayWeaponsSelect : MonoBehaviour
             {
                 continue;
             }
-            if (Weapons[i] != null && Boo.Lang.Runtime.RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(Weapons[i], "gunActive"))) Weapons[i].SendMessage("deselectWeapon");
+            if (Weapons[i] != null && UnityScript.Lang.UnityRuntimeServices.GetProperty(Weapons[i], "gunActive") is true) Weapons[i].SendMessage("deselectWeapon");
         }
     }
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class ViralRagdoll : MonoBehaviour
@@ -27,8 +26,7 @@ public class ViralRagdoll : MonoBehaviour
 		if(thirdPersonCam)
 			{
 			ragCam.transform.parent = null;
-			Component C = ragCam.AddComponent("SmoothFollow");
-			RuntimeServices.SetProperty(C, "target", transform);
+			((SmoothFollow)ragCam.AddComponent("SmoothFollow")).target = transform;
 			}
 		}
 
