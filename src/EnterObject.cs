@@ -18,8 +18,8 @@ public class EnterObject : MonoBehaviour
     public virtual void Start()
     {
         MnCam = Camera.main;
-        Vehicle = ((Component)this.transform).gameObject;
-        ((Camera)VehicleCam.camera).enabled = false;
+        Vehicle = this.transform.gameObject;
+        VehicleCam.camera.enabled = false;
         Control.SendMessage("VehicleOff");
         Player = GameObject.FindWithTag("Player");
         Weapons = GameObject.FindWithTag("Weapon Holder");
@@ -81,7 +81,7 @@ public class EnterObject : MonoBehaviour
         if (!inVehicle)
         {
             inVehicle = true;
-            ((Camera)VehicleCam.camera).enabled = true;
+            VehicleCam.camera.enabled = true;
             ((AudioListener)VehicleCam.GetComponent(typeof(AudioListener))).enabled = true;
             Control.SendMessage("VehicleOn");
             ((RayWeaponsSelect)Weapons.GetComponent(typeof(RayWeaponsSelect))).deactivateWeapons();
@@ -92,7 +92,7 @@ public class EnterObject : MonoBehaviour
             inVehicle = false;
             ((RayWeaponsSelect)Weapons.GetComponent(typeof(RayWeaponsSelect))).enabled = true;
             ((RayWeaponsSelect)Weapons.GetComponent(typeof(RayWeaponsSelect))).activateLast();
-            ((Camera)VehicleCam.camera).enabled = false;
+            VehicleCam.camera.enabled = false;
             ((AudioListener)VehicleCam.GetComponent(typeof(AudioListener))).enabled = false;
             Control.SendMessage("VehicleOff");
             Reposition();
@@ -120,7 +120,7 @@ public class EnterObject : MonoBehaviour
             return;
         }
         Player.transform.position = Vehicle.transform.position;
-        ((Component)MnCam).transform.localRotation = ((Component)VehicleCam).transform.localRotation;
+        MnCam.transform.localRotation = VehicleCam.transform.localRotation;
         ((AudioListener)MnCam.GetComponent(typeof(AudioListener))).enabled = false;
     }
     

@@ -42,10 +42,10 @@ public class GunPoser : MonoBehaviour
 
     public GunPoser()
     {
-        Speed = (float)10;
-        rotationSpeed = (float)10;
-        zoomSpeed = (float)8;
-        Zoom = (float)1;
+        Speed = 10;
+        rotationSpeed = 10;
+        zoomSpeed = 8;
+        Zoom = 1;
         canAim = true;
         scope = new ScopeClass();
     }
@@ -55,7 +55,7 @@ public class GunPoser : MonoBehaviour
         controller = (PlayerController)transform.root.GetComponent(typeof(PlayerController));
         self = transform;
         self.localPosition = HipPos;
-        currRot = Quaternion.Euler((float)0, (float)0, (float)0);
+        currRot = Quaternion.Euler(0, 0, 0);
         cmra = GameObject.FindWithTag("MainCamera");
         Guns = GetComponentsInChildren(typeof(Renderer));
     }
@@ -101,7 +101,7 @@ public class GunPoser : MonoBehaviour
 
     public virtual void Update()
     {
-        if (!(bool)controller) controller = (PlayerController)transform.root.GetComponent(typeof(PlayerController));
+        if (!controller) controller = (PlayerController)transform.root.GetComponent(typeof(PlayerController));
         else
         {
             if (!Active) return;
@@ -155,9 +155,9 @@ public class GunPoser : MonoBehaviour
                 {
                     scope.ScopeCam.transform.position = cmra.transform.position;
                     scope.ScopeCam.transform.rotation = cmra.transform.rotation;
-                    scope.ScopeCam.fieldOfView = (float)30;
+                    scope.ScopeCam.fieldOfView = 30;
                 }
-                cmra.camera.fieldOfView = Mathf.Lerp(cmra.camera.fieldOfView, (float)60, Time.deltaTime * zoomSpeed);
+                cmra.camera.fieldOfView = Mathf.Lerp(cmra.camera.fieldOfView, 60, Time.deltaTime * zoomSpeed);
                 scopeOn = false;
             }
         }
@@ -167,7 +167,7 @@ public class GunPoser : MonoBehaviour
     {
         if (scopeOn)
         {
-            Rect Coords = new Rect((float)0, (float)0, (float)Screen.width, (float)Screen.height);
+            Rect Coords = new Rect(0, 0, Screen.width, Screen.height);
             GUI.DrawTexture(Coords, scope.ScopeTxt, ScaleMode.StretchToFill);
         }
     }

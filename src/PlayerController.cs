@@ -51,9 +51,9 @@ public class PlayerController : MonoBehaviour
     
     public virtual void Awake()
     {
-        motor = ((CharacterMotor)(GetComponent(typeof(CharacterMotor))));
-        controller = ((CharacterController)(GetComponent(typeof(CharacterController))));
-        myTransform = (transform as Transform);
+        motor = (CharacterMotor)GetComponent(typeof(CharacterMotor));
+        controller = (CharacterController)GetComponent(typeof(CharacterController));
+        myTransform = transform;
         if (killSoldier)
         {
             UnityEngine.Object.Destroy(soldier);
@@ -109,7 +109,7 @@ public class PlayerController : MonoBehaviour
             {
                 currSpeed = Mathf.Lerp(currSpeed, 0, Time.deltaTime * 10);
             }
-            motor.inputMoveDirection = ((Component)this).transform.rotation * directionVector;
+            motor.inputMoveDirection = transform.rotation * directionVector;
             motor.inputJump = jump;
         }
     }

@@ -14,12 +14,12 @@ public class RayDestroy : MonoBehaviour
 
 	public virtual IEnumerator Start()
 	{
-		Destroy(this.gameObject, (float)this.Timer);
+		Destroy(this.gameObject, this.Timer);
 		if (this.explode)
 		{
 			// With Timer 1, the explosion appears at 0.9 seconds, while the object still exists.
 			yield return new WaitForSeconds(this.Timer - 0.1f);
-			UnityEngine.Object.Instantiate((UnityEngine.Object)this.Explosion, this.transform.position, this.transform.rotation);
+			UnityEngine.Object.Instantiate(this.Explosion, this.transform.position, this.transform.rotation);
 		}
 	}
 }

@@ -109,16 +109,16 @@ public class RayExplosionSystem : MonoBehaviour
 				continue;
 			}
 			Vector3 nearestPoint = colliders[i].collider.ClosestPointOnBounds(this.Pos);
-			float rangeMod = UnityEngine.Vector3.Distance(nearestPoint, this.Pos);
+			float rangeMod = Vector3.Distance(nearestPoint, this.Pos);
 			if (colliders[i].rigidbody)
 			{
-				float amplitude = 1f - UnityEngine.Mathf.Clamp01(rangeMod / ((SphereCollider)this.transform.collider).radius);
+				float amplitude = 1f - Mathf.Clamp01(rangeMod / ((SphereCollider)this.transform.collider).radius);
 				amplitude = amplitude * this.forcePower;
 				colliders[i].rigidbody.AddExplosionForce(amplitude, this.Pos, ((SphereCollider)this.transform.collider).radius, 3f);
 			}
 			if (colliders[i].collider && colliders[i].collider.CompareTag("Enemy"))
 			{
-				float g = 1f - UnityEngine.Mathf.Clamp01(rangeMod / ((SphereCollider)this.transform.collider).radius);
+				float g = 1f - Mathf.Clamp01(rangeMod / ((SphereCollider)this.transform.collider).radius);
 				g = g * Damage;
 				colliders[i].collider.SendMessageUpwards("ApplyDamage", (int) g, SendMessageOptions.DontRequireReceiver);
 				colliders[i].collider.SendMessageUpwards("Point", colliders[i].transform.position, SendMessageOptions.DontRequireReceiver);

@@ -20,7 +20,7 @@ public class RayGameMenu : MonoBehaviour
 	{
 		AudioListener.volume = 0.2f;
 		Time.timeScale = 1f;
-		this.transform.position = UnityEngine.Camera.main.transform.position;
+		this.transform.position = Camera.main.transform.position;
 		this.gameObject.AddComponent(typeof(AudioSource));
 		this.audio.volume = 0.1f;
 		this.audio.clip = MenuMusic;
@@ -97,7 +97,7 @@ public class RayGameMenu : MonoBehaviour
 		else
 		{
 			float percentage = Mathf.Floor(Application.GetStreamProgressForLevel("NSurvive") * 100);
-			GUILayout.Box("", new [] {GUILayout.Width(percentage)});
+			GUILayout.Box("", GUILayout.Width(percentage));
 		}
 	}
 	public virtual void OptionsFunction (int id)
@@ -105,7 +105,7 @@ public class RayGameMenu : MonoBehaviour
 		GUILayout.BeginVertical();
 		GUILayout.BeginHorizontal();
 		GUILayout.Space(50);
-		GUILayout.Label("Quality : " + QualitySettings.currentLevel, new [] {GUILayout.Width(120)});
+		GUILayout.Label("Quality : " + QualitySettings.currentLevel, GUILayout.Width(120));
 		if(GUILayout.Button("Increase")){
 			QualitySettings.IncreaseLevel();
 		}
@@ -116,14 +116,14 @@ public class RayGameMenu : MonoBehaviour
 		GUILayout.Space(20);
 		GUILayout.BeginHorizontal();
 		GUILayout.Space(50);
-		GUILayout.Label("Sound :" , new [] {GUILayout.Width(50)});
-		AudioListener.volume = GUILayout.HorizontalSlider(AudioListener.volume, 0f, 1f, new [] {GUILayout.Width(200)});
+		GUILayout.Label("Sound :" , GUILayout.Width(50));
+		AudioListener.volume = GUILayout.HorizontalSlider(AudioListener.volume, 0f, 1f, GUILayout.Width(200));
 		GUILayout.EndHorizontal();
 		GUILayout.Space(20);
 		GUILayout.BeginHorizontal();
 		GUILayout.Space(50);
-		GUILayout.Label("Resolution : " , new [] {GUILayout.Width(105)});
-		if(GUILayout.Button("Full: " + full, new [] {GUILayout.Width(150)})){
+		GUILayout.Label("Resolution : " , GUILayout.Width(105));
+		if(GUILayout.Button("Full: " + full, GUILayout.Width(150))){
 			if(full){
 				full = false;
 			}

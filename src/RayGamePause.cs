@@ -131,7 +131,7 @@ public class RayGamePause : MonoBehaviour
 		GUILayout.Space(10);
 		GUILayout.EndVertical();
 		GUILayout.BeginVertical();
-		GUILayout.Label("FullScreen", new [] {GUILayout.Width(105)});
+		GUILayout.Label("FullScreen", GUILayout.Width(105));
 		if(GUILayout.Button("" + this.full)){
 			if(this.full){
 				this.full = false;

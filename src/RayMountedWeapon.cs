@@ -61,7 +61,7 @@ public class RayMountedWeapon : MonoBehaviour
 
 	public virtual void LateUpdate ()
 	{
-		if ((bool)Muzzle){
+		if (Muzzle){
 			if (m_FrameShot == Time.frameCount){
 				Muzzle.enabled = true;
 				Muzzle.light.enabled=true;

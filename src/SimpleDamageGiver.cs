@@ -28,7 +28,7 @@ public class SimpleDamageGiver : MonoBehaviour
 
 	public virtual IEnumerator Kill()
 	{
-		yield return new WaitForSeconds((float)this.timer);
+		yield return new WaitForSeconds(this.timer);
 		Destroy(this);
 	}
 }

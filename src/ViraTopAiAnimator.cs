@@ -16,39 +16,39 @@ public class ViraTopAiAnimator : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		driver = (ViralAiController)base.transform.root.GetComponent(typeof(ViralAiController));
-		base.animation[(this.shootAnimation).name].AddMixingTransform(hitTransform);
-		base.animation[(this.reloadAnimation).name].AddMixingTransform(hitTransform);
-		base.animation[(this.shootAnimation).name].blendMode = AnimationBlendMode.Additive;
-		base.animation[(this.reloadAnimation).name].blendMode = AnimationBlendMode.Additive;
-		base.animation[(this.shootAnimation).name].layer = 5;
-		base.animation[(this.reloadAnimation).name].layer = 5;
-		base.animation[(this.shootAnimation).name].wrapMode = WrapMode.Once;
-		base.animation[(this.reloadAnimation).name].wrapMode = WrapMode.Loop;
-		base.animation.SyncLayer(5);
+		driver = (ViralAiController)transform.root.GetComponent(typeof(ViralAiController));
+		animation[shootAnimation.name].AddMixingTransform(hitTransform);
+		animation[reloadAnimation.name].AddMixingTransform(hitTransform);
+		animation[shootAnimation.name].blendMode = AnimationBlendMode.Additive;
+		animation[reloadAnimation.name].blendMode = AnimationBlendMode.Additive;
+		animation[shootAnimation.name].layer = 5;
+		animation[reloadAnimation.name].layer = 5;
+		animation[shootAnimation.name].wrapMode = WrapMode.Once;
+		animation[reloadAnimation.name].wrapMode = WrapMode.Loop;
+		animation.SyncLayer(5);
 	}
 
 	public virtual void Update()
 	{
-		base.animation.Blend("TopLocomotion", 1f, Time.deltaTime * 10f);
+		animation.Blend("TopLocomotion", 1f, Time.deltaTime * 10f);
 		if (driver.reloading)
 		{
-			base.animation.CrossFade((reloadAnimation).name);
+			animation.CrossFade(reloadAnimation.name);
 			return;
 		}
 		if (driver.shooting)
 		{
-			base.animation.CrossFade((shootAnimation).name);
+			animation.CrossFade(shootAnimation.name);
 			return;
 		}
-		base.animation.Blend((idleAnimation).name, 0.5f, Time.deltaTime * 5f);
+		animation.Blend(idleAnimation.name, 0.5f, Time.deltaTime * 5f);
 	}
 
 	public virtual void SwitchRagdoll(int on)
 	{
 		if (on == 0)
 		{
-			foreach (AnimationState state in base.animation)
+			foreach (AnimationState state in animation)
 			{
 				state.speed = 1f;
 				state.weight = 1f;
@@ -56,7 +56,7 @@ public class ViraTopAiAnimator : MonoBehaviour
 			return;
 		}
 
-		foreach (AnimationState state in base.animation)
+		foreach (AnimationState state in animation)
 		{
 			state.speed = 0f;
 			state.weight = 0f;

@@ -68,7 +68,7 @@ public class ViralAiController : MonoBehaviour
 		audio.Play();
 		Vector3 direction = Spread(gun.accuracy);
 		RaycastHit hit=default(RaycastHit);
-		if ((bool)gun.tracer && Time.frameCount % 4 != 0)
+		if (gun.tracer && Time.frameCount % 4 != 0)
 		{
 			Rigidbody t = (Rigidbody)UnityEngine.Object.Instantiate(gun.tracer, gun.shootPos.position, gun.shootPos.rotation);
 			t.AddForce(direction * 10000f * t.mass);
@@ -97,8 +97,8 @@ public class ViralAiController : MonoBehaviour
 		{
 			target = GameObject.FindWithTag("Player").transform;
 		}
-		transform.transform.tag = "Enemy";
-		controller = (CharacterController)transform.transform.GetComponent(typeof(CharacterController));
+		transform.tag = "Enemy";
+		controller = (CharacterController)transform.GetComponent(typeof(CharacterController));
 		currentHp = maxHealth;
 		shooting = false;
 		reloading = false;
@@ -181,7 +181,7 @@ public class ViralAiController : MonoBehaviour
 
 	public virtual void Update()
 	{
-		if ((bool)target && !killed)
+		if (target && !killed)
 		{
 			Movement();
 			CheckHealth();
@@ -221,7 +221,7 @@ public class ViralAiController : MonoBehaviour
 		if (!killed)
 		{
 			currentHp -= hit;
-			if ((bool)painSound)
+			if (painSound)
 			{
 				audio.clip = painSound;
 				audio.Play();

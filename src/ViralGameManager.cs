@@ -36,7 +36,7 @@ public class ViralGameManager : MonoBehaviour
         if ((won || died) && !leaving)
         {
             leaving = true;
-            this.StartCoroutine_Auto(LoadMainMenu());
+            this.StartCoroutine(LoadMainMenu());
         }
     }
     
@@ -44,7 +44,7 @@ public class ViralGameManager : MonoBehaviour
     {
         if (pauseScript)
         {
-            UnityEngine.Object.Destroy(((Component)pauseScript).gameObject, 1);
+            UnityEngine.Object.Destroy(pauseScript.gameObject, 1);
         }
         Screen.lockCursor = false;
         Screen.showCursor = true;
@@ -63,10 +63,10 @@ public class ViralGameManager : MonoBehaviour
         GUI.Box(new Rect(Screen.width - 250, 10, 140, 20), "Cash: " + points);
         if (died)
         {
-            GUI.Window(0, new Rect(Screen.width / 2 - 100, Screen.height / 2 - 100, 250, 250), new GUI.WindowFunction(this.LostFunction), string.Empty);
+            GUI.Window(0, new Rect(Screen.width / 2 - 100, Screen.height / 2 - 100, 250, 250), LostFunction, string.Empty);
         }        else if (won)
         {
-            GUI.Window(1, new Rect(Screen.width / 2 - 100, Screen.height / 2 - 100, 250, 250), new GUI.WindowFunction(this.WinFunction), string.Empty);
+            GUI.Window(1, new Rect(Screen.width / 2 - 100, Screen.height / 2 - 100, 250, 250), WinFunction, string.Empty);
         }
         int mins = 0;
         int secs = 0;

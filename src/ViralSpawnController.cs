@@ -27,7 +27,7 @@ public class ViralSpawnController : MonoBehaviour
     public virtual void Start()
     {
         currentWave = startWave;
-        manager = ((ViralGameManager)(GameObject.FindWithTag("GameManager").GetComponent(typeof(ViralGameManager))));
+        manager = (ViralGameManager)GameObject.FindWithTag("GameManager").GetComponent(typeof(ViralGameManager));
     }
     
     public virtual void Update()
@@ -35,11 +35,11 @@ public class ViralSpawnController : MonoBehaviour
         aiObjects = GameObject.FindGameObjectsWithTag("Enemy");
         if (!PlayerHP.dead && !spawning && currentWave <= waves)
         {
-            this.StartCoroutine_Auto(Spawn());
+            this.StartCoroutine(Spawn());
         }
         if (doneSpawning)
         {
-            this.StartCoroutine_Auto(SpawnTransition());
+            this.StartCoroutine(SpawnTransition());
         }
     }
     
@@ -50,7 +50,7 @@ public class ViralSpawnController : MonoBehaviour
             {
                 spawnPoint[i].currentWave = currentWave;
                 spawnPoint[i].interval = spawnInterval;
-                this.StartCoroutine_Auto(spawnPoint[i].Spawn());
+                this.StartCoroutine(spawnPoint[i].Spawn());
             }
             yield return new WaitForSeconds(0.5F);
             doneSpawning = true;
@@ -62,7 +62,7 @@ public class ViralSpawnController : MonoBehaviour
             {
                 bool check;
                 check = CheckSpawners();
-                UnityEngine.Debug.Log("Spawning");
+                Debug.Log("Spawning");
                 if (check == true)
                 {
                     doneSpawning = false;

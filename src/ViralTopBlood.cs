@@ -24,8 +24,8 @@ public class ViralTopBlood : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		bloodHolder = (GameObject)UnityEngine.Object.Instantiate(this.bloodParticle, base.transform.position, base.transform.rotation);
-		bloodHolder.transform.parent = base.transform;
+		bloodHolder = (GameObject)UnityEngine.Object.Instantiate(this.bloodParticle, transform.position, transform.rotation);
+		bloodHolder.transform.parent = transform;
 		particle = bloodHolder.GetComponentsInChildren(typeof(ParticleEmitter));
 		for (int i = 0; i < particle.Length; i++)
 		{

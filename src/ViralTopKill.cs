@@ -40,9 +40,9 @@ public class ViralTopKill : MonoBehaviour
 				UnityEngine.Object.Destroy(obj.gameObject);
 			}
 		}
-		else if (killOnContact && obj.transform.tag != transform.transform.tag)
+		else if (killOnContact && obj.transform.tag != transform.tag)
 		{
-			if ((bool)rigidbody)
+			if (rigidbody)
 			{
 				rigidbody.velocity = Vector3.zero;
 			}

@@ -237,7 +237,6 @@ namespace UnityEngine
 			var m = Host.FindMethod(GetType(), methodName, false);
 			return StartCoroutine((IEnumerator)m.Invoke(this, null));
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
 	}
 
 	public class Transform : Component
