@@ -60,8 +60,6 @@ public class GunBobber : MonoBehaviour
         currentSwaySpeed = swaySpeed;
 
         controller = (PlayerController)transform.root.GetComponent(typeof(PlayerController));
-        originalPos = myTransform.localPosition;
-        originalRot = myTransform.localRotation;
 
         currentRotationSpeed = rotationSpeed;
     }
@@ -210,7 +208,6 @@ public class GunBobber : MonoBehaviour
         {
             // Strafing tilts z against directionVector.x, and a slow sine at 2 rad/s drifts y.
             float fz = -directionVector.x * desiredRoration;
-            float fx = directionVector.z * desiredRoration;
             float z = Mathf.Lerp(myTransform.localRotation.z, fz, Time.deltaTime * currentRotationSpeed);
             myTransform.localRotation = new Quaternion(myTransform.localRotation.x, myTransform.localRotation.y, z, myTransform.localRotation.w);
 

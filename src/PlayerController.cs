@@ -116,7 +116,6 @@ public class PlayerController : MonoBehaviour
     
     public virtual void OnControllerColliderHit(ControllerColliderHit hit)
     {
-        Vector3 pushDirection;
         Rigidbody body = hit.collider.attachedRigidbody;
         if (body == null || body.isKinematic || !(body.mass <= pushMaxMass))
         {
@@ -126,9 +125,7 @@ public class PlayerController : MonoBehaviour
         {
             return;
         }
-        float x = hit.moveDirection.x;
-        Vector3 moveDir = hit.moveDirection;
-        pushDirection = new Vector3(x, 0.1F, moveDir.z);
+        Vector3 pushDirection = new Vector3(hit.moveDirection.x, 0.1F, hit.moveDirection.z);
         body.velocity = pushDirection * pushForce * currSpeed;
     }
     

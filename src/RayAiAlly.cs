@@ -78,7 +78,7 @@ public class RayAiAlly : MonoBehaviour {
 	}
 	
 	public void CheckGrounded () {
-		RaycastHit hit = new RaycastHit();
+		RaycastHit hit;
 
 		// Casts 2 units down, against the object's own up axis. On a hit, the x and z quaternion
 		// components ease toward the rotation that turns world up onto the hit normal; otherwise
@@ -199,7 +199,7 @@ public class RayAiAlly : MonoBehaviour {
 			{
 				// Within Range, the target counts as seen only when the first collider on the line
 				// to it has the target's tag; a linecast that hits nothing leaves it false.
-				RaycastHit hit = new RaycastHit();
+				RaycastHit hit;
 				if(Physics.Linecast(myTransform.position, Target.position, out hit))
 				{
 					if(hit.collider.gameObject.tag!=Target.tag)
@@ -243,7 +243,7 @@ public class RayAiAlly : MonoBehaviour {
 				yield return new WaitForSeconds(0.01f);
 				line.emit = false;
 			}
-			RaycastHit hit = new RaycastHit();
+			RaycastHit hit;
 			if(Physics.Raycast(shotPos.transform.position, direction, out hit, Range/2)) {
 				hit.collider.SendMessageUpwards("ApplyDamage", Mathf.CeilToInt(Damage/2f), SendMessageOptions.DontRequireReceiver);
 			}
@@ -257,8 +257,7 @@ public class RayAiAlly : MonoBehaviour {
 		// default 0.02 tilts a shot at most about 1.1 degrees per axis.
 		float spreadX = (1 - 2 * Random.value) * shotAccuracy;
 		float spreadY = (1 - 2 * Random.value) * shotAccuracy;
-		float i = 1f;
-		return shotPos.transform.TransformDirection(new Vector3(spreadX, spreadY, i));
+		return shotPos.transform.TransformDirection(new Vector3(spreadX, spreadY, 1));
 	}
 	
 	public void OnCollisionStay (Collision colide) {

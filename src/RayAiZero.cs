@@ -74,7 +74,7 @@ public class RayAiZero : MonoBehaviour {
 	}
 	
 	public void CheckGrounded () {
-		RaycastHit hit = new RaycastHit();
+		RaycastHit hit;
 
 		// Casts 0.5 units down, against the object's up axis. The x and z quaternion components ease
 		// toward the hit normal's rotation on a hit, otherwise toward zero, at a rate of
@@ -188,7 +188,7 @@ public class RayAiZero : MonoBehaviour {
 			{
 				// Within Range, the target counts as seen only when the first collider on the line
 				// to it is tagged Player; a linecast that hits nothing leaves it false.
-				RaycastHit hit = new RaycastHit();
+				RaycastHit hit;
 				if(Physics.Linecast(myTransform.position, Target.position, out hit))
 				{
 					if(hit.collider.gameObject.tag!="Player")
@@ -230,7 +230,7 @@ public class RayAiZero : MonoBehaviour {
 				yield return new WaitForSeconds(0.01f);
 				line.emit = false;
 			}
-			RaycastHit hit = new RaycastHit();
+			RaycastHit hit;
 			if(Physics.Raycast(shotPos.transform.position, direction, out hit, Range)) {
 				hit.collider.SendMessageUpwards("ApplyDamage", Mathf.CeilToInt(Damage/2f), SendMessageOptions.DontRequireReceiver);
 			}
@@ -244,8 +244,7 @@ public class RayAiZero : MonoBehaviour {
 		// default 0.02 tilts a shot at most about 1.1 degrees per axis.
 		float spreadX = (1 - 2 * Random.value) * shotAccuracy;
 		float spreadY = (1 - 2 * Random.value) * shotAccuracy;
-		float i = 1f;
-		return shotPos.transform.TransformDirection(new Vector3(spreadX, spreadY, i));
+		return shotPos.transform.TransformDirection(new Vector3(spreadX, spreadY, 1));
 	}
 	
 	public void OnCollisionStay (Collision colide) {

@@ -92,7 +92,7 @@ public class RayCrossHair : MonoBehaviour {
 		if(Camera.main!=null)
 		{
 			fwd = transform.TransformDirection(Vector3.forward);
-			RaycastHit hit = new RaycastHit();
+			RaycastHit hit;
 			// The ray starts at the main camera but follows this object's forward axis, out to 100
 			// units.
 			if(Physics.Raycast(Camera.main.transform.position, fwd, out hit, 100))

@@ -82,7 +82,7 @@ public class RayDamageReciever : MonoBehaviour
 				}
 			if(dropBody)
 				{
-				GameObject B = (GameObject) UnityEngine.Object.Instantiate(myBody, transform.position, transform.rotation);
+				UnityEngine.Object.Instantiate(myBody, transform.position, transform.rotation);
 				}
 			ViralGameManager.points += points;
 			UnityEngine.Object.Destroy(gameObject);
@@ -91,7 +91,7 @@ public class RayDamageReciever : MonoBehaviour
 		// item mode
 		if (Mode == hurtType.Item)
 			{
-			GameObject fx = (GameObject) UnityEngine.Object.Instantiate(ExplodeFX, transform.position, transform.rotation);
+			UnityEngine.Object.Instantiate(ExplodeFX, transform.position, transform.rotation);
 			if(dropItem && x < 10) 
 				{
 				m = UnityEngine.Random.Range(0, dropThis.Length);
@@ -112,7 +112,7 @@ public class RayDamageReciever : MonoBehaviour
 	// show me my fx !! someone say snowy?
 	public virtual void Point(Vector3 Pos)
 		{
-		GameObject I = (GameObject) UnityEngine.Object.Instantiate(HurtFX, Pos, transform.rotation);
+		UnityEngine.Object.Instantiate(HurtFX, Pos, transform.rotation);
 		}
 
 	public virtual void Main() {}

@@ -61,7 +61,7 @@ public class RayExplosive : MonoBehaviour
     {
         if (Mode != nadeType.smoke)
         {
-            GameObject explosion = (GameObject)Instantiate(Explosion, transform.position, transform.rotation);
+            Instantiate(Explosion, transform.position, transform.rotation);
 
         }
 
@@ -74,7 +74,7 @@ public class RayExplosive : MonoBehaviour
             for (int i = 0; i < 10; i++)
             {
 
-                GameObject explosion = (GameObject)Instantiate(Smoke, pos, transform.rotation);
+                Instantiate(Smoke, pos, transform.rotation);
 
             }
         }

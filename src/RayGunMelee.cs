@@ -78,14 +78,14 @@ public class RayGunMelee : MonoBehaviour
                 // without an error.
                 colide.collider.SendMessageUpwards("ApplyDamage", Damage, SendMessageOptions.DontRequireReceiver);
                 colide.collider.SendMessageUpwards("Point", colide.ClosestPointOnBounds(transform.position), SendMessageOptions.DontRequireReceiver);
-                	var impact2 = (GameObject) Instantiate(Blood, transform.position, transform.rotation);
+                Instantiate(Blood, transform.position, transform.rotation);
             }
         }
         else if (colide.collider.CompareTag("Level"))
         {
             if (striking)
             {
-                var impact = (GameObject) Instantiate(Spark, transform.position, transform.rotation);
+                Instantiate(Spark, transform.position, transform.rotation);
             }
         }
     }
@@ -98,13 +98,9 @@ public class RayGunMelee : MonoBehaviour
         Poser.enabled = true;
         Component[] Guns = this.GetComponentsInChildren(typeof(Renderer));
         yield return new WaitForSeconds(0.2f);
-        int i = 0;
-        int len = Guns.Length;
-        while (i < len)
+        foreach (Renderer go in Guns)
         {
-            Renderer go = (Renderer) Guns[i];
             go.enabled = true;
-            i++;
         }
         gunActive = true;
     }
@@ -113,15 +109,10 @@ public class RayGunMelee : MonoBehaviour
     {
         gunActive = false;
         Poser.enabled = false;
-        Component[] Guns1 = GetComponentsInChildren(typeof(Renderer));
-        Renderer go;
-        int i = 0;
-        int len = Guns1.Length;
-        while (i < len)
+        Component[] Guns = GetComponentsInChildren(typeof(Renderer));
+        foreach (Renderer go in Guns)
         {
-            go = (Renderer) Guns1[i];
             go.enabled = false;
-            i++;
         }
     }
 

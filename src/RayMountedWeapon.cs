@@ -118,7 +118,7 @@ public class RayMountedWeapon : MonoBehaviour
 					}
 					if (this.Smoke) {
 
-						GameObject Smoke = (GameObject)Instantiate(this.Smoke,hit.point,rotation);
+						Instantiate(this.Smoke,hit.point,rotation);
 
 					}
 

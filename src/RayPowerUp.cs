@@ -65,7 +65,7 @@ public class RayPowerUp : MonoBehaviour
 		{	
 			this.audio.clip = this.sound;
 			this.audio.Play();
-			var I = (GameObject)UnityEngine.Object.Instantiate(this.Objects, this.myTransform.position - (this.myTransform.forward * 5), this.myTransform.rotation);
+			UnityEngine.Object.Instantiate(this.Objects, this.myTransform.position - (this.myTransform.forward * 5), this.myTransform.rotation);
 			ViralGameManager.points -= this.amount;
 			if(!this.Sustained)
 			{

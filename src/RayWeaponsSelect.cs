@@ -66,13 +66,11 @@ public class RayWeaponsSelect : MonoBehaviour
 
 	public virtual void KeyCheck()
 	{
-		int weaponInt = 0;
 	    for (var i = 0; i < numWeapons; i++)
 	    {
 		    if (!Input.GetKeyDown(GunKey[i])) continue;
-		    weaponInt = i;
-		    if (currentWeapon == weaponInt) continue;
-		    currentWeapon = weaponInt;
+		    if (currentWeapon == i) continue;
+		    currentWeapon = i;
 		    StartCoroutine(Select(currentWeapon));
 	    }
 	}
@@ -87,12 +85,9 @@ public class RayWeaponsSelect : MonoBehaviour
                 KeyCheck();
                 CheckSelected(currentWeapon);
             }
-            var lerpy = Mathf.Lerp(transform.localPosition.y, 0, Time.deltaTime * 100);
             var position = myTransform.localPosition;
-            var lv = position;
-            float lvy = lv.y = lerpy;
-            var vector3 = lv;
-            myTransform.localPosition = vector3;
+            position.y = Mathf.Lerp(transform.localPosition.y, 0, Time.deltaTime * 100);
+            myTransform.localPosition = position;
             if (Input.GetButtonDown("DropGun")) RemoveWeapon(currentWeapon);
             aiming = Input.GetButton("Sights");
         }
@@ -100,12 +95,9 @@ public class RayWeaponsSelect : MonoBehaviour
         {
             if (selecting)
             {
-                var lerpy = Mathf.Lerp(transform.localPosition.y, -1, Time.deltaTime * 100);
                 var position = myTransform.localPosition;
-                var lv = position;
-                float lvy = lv.y = lerpy;
-                var vector3 = lv;
-                myTransform.localPosition = vector3;
+                position.y = Mathf.Lerp(transform.localPosition.y, -1, Time.deltaTime * 100);
+                myTransform.localPosition = position;
             }
         }
         WallChek();
@@ -113,28 +105,22 @@ public class RayWeaponsSelect : MonoBehaviour
 
 	public virtual void WallChek()
 	{
-		RaycastHit hit = default(RaycastHit);
+		RaycastHit hit;
 		fwd = myTransform.root.TransformDirection(Vector3.forward);
 		if (Physics.Raycast(Camera.main.transform.position, fwd, out hit, 3))
 		{
 			if (hit.collider.transform.CompareTag("Level") && !selecting)
 			{
-				var lerpy = Mathf.Lerp(myTransform.localPosition.z, -moveIn, Time.deltaTime * 10);
 				var position = myTransform.localPosition;
-				var lv = position;
-				float lvz = lv.z = lerpy;
-				var vector3 = lv;
-				myTransform.localPosition = vector3;
+				position.z = Mathf.Lerp(myTransform.localPosition.z, -moveIn, Time.deltaTime * 10);
+				myTransform.localPosition = position;
 			}
 		}
 		else
 		{
-			var lerpy = Mathf.Lerp(myTransform.localPosition.z, 0, Time.deltaTime * 10);
 			var position = myTransform.localPosition;
-			var lv = position;
-			float lvz = lv.z = lerpy;
-			var vector3 = lv;
-			myTransform.localPosition = vector3;
+			position.z = Mathf.Lerp(myTransform.localPosition.z, 0, Time.deltaTime * 10);
+			myTransform.localPosition = position;
 		}
 	}
 
@@ -175,8 +161,7 @@ public class RayWeaponsSelect : MonoBehaviour
         if (Weapons[pos] != null && SlotConflict(pos)) Destroy(Weapons[pos]);
         adding = true;
 
-        GameObject temp = (GameObject)Instantiate(gun, myTransform.localPosition - new Vector3(0,0,1), myTransform.localRotation);
-        Weapons[pos] = temp;
+        Weapons[pos] = (GameObject)Instantiate(gun, myTransform.localPosition - new Vector3(0,0,1), myTransform.localRotation);
         Weapons[pos].transform.parent = transform;
         Weapons[pos].transform.localPosition = Vector3.zero;
         if (Weapons[pos].GetComponent(typeof(RayGunShoot)) != null) 

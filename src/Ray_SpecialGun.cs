@@ -48,10 +48,8 @@ public class RaySpecialGun : MonoBehaviour
 
 	public virtual void LateUpdate ()
 	{
-		float newPower;
-		newPower = Power;
-		SpecialEffect.maxSize = Mathf.Lerp (SpecialEffect.maxSize, newPower / 1000, Time.deltaTime * 2);
-		SpecialEffect.minSize = Mathf.Lerp (SpecialEffect.minSize, (newPower / 1000) / 5, Time.deltaTime * 2);
+		SpecialEffect.maxSize = Mathf.Lerp (SpecialEffect.maxSize, Power / 1000, Time.deltaTime * 2);
+		SpecialEffect.minSize = Mathf.Lerp (SpecialEffect.minSize, (Power / 1000) / 5, Time.deltaTime * 2);
 	}
 
 	public virtual IEnumerator ChargePower ()
@@ -138,7 +136,6 @@ public class RaySpecialGun : MonoBehaviour
 					Gravity.dmg.damage = Gravity.maxForce;
 					Gravity.rigid = hit.rigidbody;
 					Gravity.rigid.constraints = RigidbodyConstraints.FreezeRotation;
-					Gravity.rigid = hit.rigidbody;
 					Gravity.status = 2;
 				}
 			}
@@ -158,7 +155,7 @@ public class RaySpecialGun : MonoBehaviour
 						audio.PlayOneShot (ReleaseSound);
 					}
 					Gravity.rigid = hit.rigidbody;
-					Gravity.rigid.AddForce (transform.forward * (Power * Gravity.rigid.rigidbody.mass));
+					Gravity.rigid.AddForce (transform.forward * (Power * Gravity.rigid.mass));
 					Gravity.rigid.AddForce (Vector3.up * 10);
 					Gravity.rigid = null;
 					if (Gravity.pushDamage)
@@ -184,7 +181,7 @@ public class RaySpecialGun : MonoBehaviour
 			 StartCoroutine(Gravity.dmg.Kill());
 			 Gravity.dmg.damage = Gravity.nowForce + Power;
 			 Gravity.rigid.useGravity = true;
-			 Gravity.rigid.AddForce (transform.forward * (force * Power * Gravity.rigid.rigidbody.mass));
+			 Gravity.rigid.AddForce (transform.forward * (force * Power * Gravity.rigid.mass));
 			 Gravity.rigid.AddForce (Vector3.up * 10);
 			 Power -= 5;
 		}

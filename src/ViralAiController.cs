@@ -67,7 +67,7 @@ public class ViralAiController : MonoBehaviour
 		audio.clip = gun.shotSound;
 		audio.Play();
 		Vector3 direction = Spread(gun.accuracy);
-		RaycastHit hit=default(RaycastHit);
+		RaycastHit hit;
 		if (gun.tracer && Time.frameCount % 4 != 0)
 		{
 			Rigidbody t = (Rigidbody)UnityEngine.Object.Instantiate(gun.tracer, gun.shootPos.position, gun.shootPos.rotation);
@@ -87,8 +87,7 @@ public class ViralAiController : MonoBehaviour
 	{
 		float x = (1f - 2f * UnityEngine.Random.value) * amount;
 		float z = (1f - 2f * UnityEngine.Random.value) * amount;
-		int y = 1;
-		return gun.shootPos.transform.TransformDirection(new Vector3(x, z, y));
+		return gun.shootPos.transform.TransformDirection(new Vector3(x, z, 1));
 	}
 
 	public virtual void Awake()
@@ -231,7 +230,7 @@ public class ViralAiController : MonoBehaviour
 
 	public virtual bool CheckPlayerDistance(float dis)
 	{
-		return ((Vector3.Distance(transform.position, target.position) >= dis) ? false : true);
+		return Vector3.Distance(transform.position, target.position) < dis;
 	}
 
 	public virtual void Main()

@@ -30,7 +30,7 @@ public class ViralAiSpawn : MonoBehaviour
 			{
 				this.working = true;
 				var randomRange = new Vector3(UnityEngine.Random.Range(-this.spawnRange, this.spawnRange), 0f, UnityEngine.Random.Range(-this.spawnRange, this.spawnRange));
-				var obj = (GameObject)UnityEngine.Object.Instantiate(this.spawnedObj, transform.position + randomRange, transform.rotation);
+				UnityEngine.Object.Instantiate(this.spawnedObj, transform.position + randomRange, transform.rotation);
 				if (this.manager)
 				{
 					this.manager.AddEnemy();

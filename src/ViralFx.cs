@@ -20,8 +20,8 @@ public class ViralFx : MonoBehaviour
     {
         if (tag == "Level")
         {
-            GameObject Clone = UnityEngine.Object.Instantiate(this.bulletHole, pos, rot) as GameObject;
-            GameObject smokeTrail = UnityEngine.Object.Instantiate(this.smoke, pos, rot) as GameObject;
+            UnityEngine.Object.Instantiate(this.bulletHole, pos, rot);
+            UnityEngine.Object.Instantiate(this.smoke, pos, rot);
             
 
         }

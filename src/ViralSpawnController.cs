@@ -60,10 +60,9 @@ public class ViralSpawnController : MonoBehaviour
     {
             if (aiObjects.Length == 0)
             {
-                bool check;
-                check = CheckSpawners();
+                bool check = CheckSpawners();
                 Debug.Log("Spawning");
-                if (check == true)
+                if (check)
                 {
                     doneSpawning = false;
                     if (currentWave < waves)
@@ -87,10 +86,9 @@ public class ViralSpawnController : MonoBehaviour
     
     public virtual bool CheckSpawners()
     {
-        bool check = true;
         for(int x=0; x<spawnPoint.Length; x++)
         {
-            if (spawnPoint[x].working == check)
+            if (spawnPoint[x].working)
             {
                 return false;
             }

@@ -30,16 +30,11 @@ public class ViralToRagdoll : MonoBehaviour
     public virtual void Update()
     {
         Renderers = transform.GetComponentsInChildren(typeof(Renderer));
-        Renderer theR;
-        foreach (Renderer theR_iterator in (IEnumerable)Renderers)
+        foreach (Renderer theR in (IEnumerable)Renderers)
         {
-            theR = theR_iterator;
-            var lerpy = Mathf.Lerp(theR.material.color.a, 0, Time.deltaTime);
             var color = theR.material.color;
-            var lv = color;
-            float lvA = lv.a = lerpy;
-            var tColor = lv;
-            theR.material.color = tColor;
+            color.a = Mathf.Lerp(theR.material.color.a, 0, Time.deltaTime);
+            theR.material.color = color;
         }
     }
 
