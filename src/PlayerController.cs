@@ -67,7 +67,7 @@ public class PlayerController : MonoBehaviour
     
     public virtual void GatherInputs()
     {
-        if (!(Time.timeScale > 0))
+        if (Time.timeScale <= 0)
         {
             directionVector = Vector3.zero;
             run = false;
@@ -117,11 +117,11 @@ public class PlayerController : MonoBehaviour
     public virtual void OnControllerColliderHit(ControllerColliderHit hit)
     {
         Rigidbody body = hit.collider.attachedRigidbody;
-        if (body == null || body.isKinematic || !(body.mass <= pushMaxMass))
+        if (body == null || body.isKinematic || body.mass > pushMaxMass)
         {
             return;
         }
-        if (!(hit.moveDirection.y >= -0.25))
+        if (hit.moveDirection.y < -0.25)
         {
             return;
         }
@@ -148,7 +148,7 @@ public class PlayerController : MonoBehaviour
     public virtual void Stand()
     {
         standing = true;
-        if (!(controller.height >= playerHeight))
+        if (controller.height < playerHeight)
         {
             controller.height = controller.height + 5 * Time.deltaTime;
             controller.Move(Vector3.up * 2.5F * Time.deltaTime);

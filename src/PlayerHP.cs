@@ -114,7 +114,7 @@ public class PlayerHP : MonoBehaviour
 				{
 				YY = transform.position.y;
 				falling = false;
-				if(!(Y - YY <= 5))
+				if(Y - YY > 5)
 					{
 					ApplyDamage((int) Mathf.Abs((Y - YY) * 0.5f));
 					Y = 0;

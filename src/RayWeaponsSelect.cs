@@ -289,7 +289,7 @@ public class RayWeaponsSelect : MonoBehaviour
             else if (selectionType == 2)
             {
                 GUI.Box(new Rect(50, Screen.height - 30, 100, 20), new GUIContent("Power: " + Mathf.CeilToInt(special.Power)));
-                if (!(special.Gravity.nowForce >= 100)) GUI.Box(new Rect(Screen.width - 190, Screen.height - 60, 10 + special.Gravity.nowForce, 20), new GUIContent(string.Empty));
+                if (special.Gravity.nowForce < 100) GUI.Box(new Rect(Screen.width - 190, Screen.height - 60, 10 + special.Gravity.nowForce, 20), new GUIContent(string.Empty));
                 if (special.Gravity.nowForce >= 100) GUI.Box(new Rect(Screen.width - 190, Screen.height - 60, 100, 20), new GUIContent("Force: " + Mathf.CeilToInt(special.Gravity.nowForce)));
             }
             else if (selectionType == 3)

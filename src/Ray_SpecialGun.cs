@@ -116,7 +116,7 @@ public class RaySpecialGun : MonoBehaviour
 						}
 						if (Input.GetButtonUp ("Fire1"))
 							LunchObject (Gravity.nowForce);
-						if (Input.GetButton ("Fire1") && !(Gravity.nowForce >= Gravity.maxForce))
+						if (Input.GetButton ("Fire1") && Gravity.nowForce < Gravity.maxForce)
 							Gravity.nowForce += Gravity.minForce * Time.deltaTime * 5;
 					}
 				}

@@ -122,7 +122,7 @@ public class ViralAiController : MonoBehaviour
 			}
 			controller.Move(transform.right * Time.deltaTime * moveSpeed * 0.5f);
 			float j = moveSpeed;
-			if (!(moveSpeed >= -0.5f))
+			if (moveSpeed < -0.5f)
 			{
 				moveSpeed = Mathf.Lerp(moveSpeed, j, Time.deltaTime * 0.2f);
 			}
