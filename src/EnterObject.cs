@@ -29,7 +29,7 @@ public class EnterObject : MonoBehaviour
     {
         if (nextToVehicle && Input.GetButtonDown("Action"))
         {
-            GetINOut();
+            GetInOut();
         }
         if (inVehicle)
         {
@@ -76,7 +76,7 @@ public class EnterObject : MonoBehaviour
         }
     }
     
-    public virtual void GetINOut()
+    public virtual void GetInOut()
     {
         if (!inVehicle)
         {

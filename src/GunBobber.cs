@@ -37,7 +37,7 @@ public class GunBobber : MonoBehaviour
     /// Size of the quaternion component offsets used by RotateGun and SwayGun, set every frame by
     /// GatherInputs.
     /// </summary>
-    float desiredRoration;
+    float desiredRotation;
 
     /// <summary>
     /// Rest rotation that LateUpdate slerps back toward every frame.
@@ -85,7 +85,7 @@ public class GunBobber : MonoBehaviour
             {
                 onAim = false;
                 currentSwaySpeed = swaySpeed * 1.5f;
-                desiredRoration = rotationMax;
+                desiredRotation = rotationMax;
                 desiredPosition = originalPos + new Vector3(swayX, 0, 0);
 
             }
@@ -95,14 +95,14 @@ public class GunBobber : MonoBehaviour
                 // A sway speed of 100 lets the sway catch up almost at once. Rotation is halved to
                 // 0.025 and the target is the rest position.
                 currentSwaySpeed = 100;
-                desiredRoration = rotationMax * 0.5f;
+                desiredRotation = rotationMax * 0.5f;
                 desiredPosition = originalPos;
             }
             else
             {
                 // Walking or standing uses half the side offset, 0.025 with the defaults.
                 currentSwaySpeed = swaySpeed;
-                desiredRoration = rotationMax;
+                desiredRotation = rotationMax;
                 desiredPosition = originalPos + new Vector3(swayX * 0.5f, 0, 0);
             }
         }
@@ -136,7 +136,7 @@ public class GunBobber : MonoBehaviour
 
     /// <summary>
     /// Writes the raw x, y and z quaternion components instead of Euler angles. Horizontal mouse
-    /// motion lerps y toward minus or plus desiredRoration and z toward twice that. Vertical motion
+    /// motion lerps y toward minus or plus desiredRotation and z toward twice that. Vertical motion
     /// lerps x toward 0.8 times it. With zero input nothing changes here, and only the rest slerp
     /// in LateUpdate acts.
     /// </summary>
@@ -144,19 +144,19 @@ public class GunBobber : MonoBehaviour
     {
         if (mouseHDirection > 0)
         {
-            float z = Mathf.Lerp(myTransform.localRotation.y, -desiredRoration, Time.deltaTime * currentRotationSpeed);
+            float z = Mathf.Lerp(myTransform.localRotation.y, -desiredRotation, Time.deltaTime * currentRotationSpeed);
             myTransform.localRotation = new Quaternion(myTransform.localRotation.x, z, myTransform.localRotation.z, myTransform.localRotation.w);
 
-            float y = Mathf.Lerp(myTransform.localRotation.z, -desiredRoration * 2, Time.deltaTime * currentRotationSpeed);
+            float y = Mathf.Lerp(myTransform.localRotation.z, -desiredRotation * 2, Time.deltaTime * currentRotationSpeed);
             myTransform.localRotation = new Quaternion(myTransform.localRotation.x, myTransform.localRotation.y, y, myTransform.localRotation.w);
         }
         else if (mouseHDirection < 0)
 
         {
-            float z = Mathf.Lerp(myTransform.localRotation.y, desiredRoration, Time.deltaTime * currentRotationSpeed);
+            float z = Mathf.Lerp(myTransform.localRotation.y, desiredRotation, Time.deltaTime * currentRotationSpeed);
             myTransform.localRotation = new Quaternion(myTransform.localRotation.x, z, myTransform.localRotation.z, myTransform.localRotation.w);
 
-            float y = Mathf.Lerp(myTransform.localRotation.z, desiredRoration * 2, Time.deltaTime * currentRotationSpeed);
+            float y = Mathf.Lerp(myTransform.localRotation.z, desiredRotation * 2, Time.deltaTime * currentRotationSpeed);
             myTransform.localRotation = new Quaternion(myTransform.localRotation.x, myTransform.localRotation.y, y, myTransform.localRotation.w);
         }
 
@@ -164,14 +164,14 @@ public class GunBobber : MonoBehaviour
 
         if (mouseVDirection > 0)
         {
-            float x = Mathf.Lerp(myTransform.localRotation.x, -desiredRoration * 0.8f, Time.deltaTime * currentRotationSpeed);
+            float x = Mathf.Lerp(myTransform.localRotation.x, -desiredRotation * 0.8f, Time.deltaTime * currentRotationSpeed);
             myTransform.localRotation = new Quaternion(x, myTransform.localRotation.y, myTransform.localRotation.z, myTransform.localRotation.w);
 
         }
         else if (mouseVDirection < 0)
 
         {
-            float x = Mathf.Lerp(myTransform.localRotation.x, desiredRoration * 0.8f, Time.deltaTime * currentRotationSpeed);
+            float x = Mathf.Lerp(myTransform.localRotation.x, desiredRotation * 0.8f, Time.deltaTime * currentRotationSpeed);
             myTransform.localRotation = new Quaternion(x, myTransform.localRotation.y, myTransform.localRotation.z, myTransform.localRotation.w);
         }
     }
@@ -207,7 +207,7 @@ public class GunBobber : MonoBehaviour
         if (!onAim)
         {
             // Strafing tilts z against directionVector.x, and a slow sine at 2 rad/s drifts y.
-            float fz = -directionVector.x * desiredRoration;
+            float fz = -directionVector.x * desiredRotation;
             float z = Mathf.Lerp(myTransform.localRotation.z, fz, Time.deltaTime * currentRotationSpeed);
             myTransform.localRotation = new Quaternion(myTransform.localRotation.x, myTransform.localRotation.y, z, myTransform.localRotation.w);
 

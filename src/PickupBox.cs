@@ -25,7 +25,7 @@ public class PickupBox : MonoBehaviour
 		public float Speed = 15;		// rotation speed
 		public int count = 10;			// amount for : ammo health
 		public AudioClip Sound;
-		Vector3 orignalPos;
+		Vector3 originalPos;
 		bool touching;
 
 	public virtual void Start()
@@ -39,7 +39,7 @@ public class PickupBox : MonoBehaviour
 
 	// gets the origial position of the object
 	public virtual void DefinePos()
-		{ orignalPos = transform.position; }
+		{ originalPos = transform.position; }
 
 	// kill the object 
 	public virtual IEnumerator KillBox()

@@ -200,12 +200,10 @@ public class PlayerHP : MonoBehaviour
 		{
 		Regenerating = true;
 		yield return new WaitForSeconds(RegenTime);
-		int R = CHitpoints;
 		while (CHitpoints < Hitpoints)
 			{
 			yield return new WaitForSeconds(RegenSpeed);
 			CHitpoints ++;
-			R ++;
 			}
 		Regenerating = false;
 		}

@@ -96,15 +96,15 @@ public class RayAiAlly : MonoBehaviour {
 		    rotZ.z = z;
 		    myTransform.rotation = rotZ;
 		} else {
-		    float x2 = Mathf.Lerp(myTransform.rotation.x, 0, Time.deltaTime * 5);
-		    Quaternion rotX2 = myTransform.rotation;
-		    rotX2.x = x2;
-		    myTransform.rotation = rotX2;
+		    float x = Mathf.Lerp(myTransform.rotation.x, 0, Time.deltaTime * 5);
+		    Quaternion rotX = myTransform.rotation;
+		    rotX.x = x;
+		    myTransform.rotation = rotX;
 
-		    float z2 = Mathf.Lerp(myTransform.rotation.z, 0, Time.deltaTime * 5);
-		    Quaternion rotZ2 = myTransform.rotation;
-		    rotZ2.z = z2;
-		    myTransform.rotation = rotZ2;
+		    float z = Mathf.Lerp(myTransform.rotation.z, 0, Time.deltaTime * 5);
+		    Quaternion rotZ = myTransform.rotation;
+		    rotZ.z = z;
+		    myTransform.rotation = rotZ;
 		}
 	}
 	
@@ -260,7 +260,7 @@ public class RayAiAlly : MonoBehaviour {
 		return shotPos.transform.TransformDirection(new Vector3(spreadX, spreadY, 1));
 	}
 	
-	public void OnCollisionStay (Collision colide) {
+	public void OnCollisionStay (Collision collide) {
 	}
 	
 	public Vector3 FollowPlayer () {

@@ -11,9 +11,9 @@ public class RayDamageReciever : MonoBehaviour
 	public GameObject[] dropThis;			// things that can be dropped
 	public GameObject myBody;				// what to drop
 	public int points = 100;				// points won
-	GameObject I;							// random item object
-	int m;									// item to drop
-	int x;										// chance to drop
+	GameObject droppedItem;					// random item object
+	int dropIndex;							// item to drop
+	int dropRoll;							// chance to drop
 
 	// hp display
 	public bool hpDisplay;
@@ -49,14 +49,14 @@ public class RayDamageReciever : MonoBehaviour
 		//killing from damage
 		if(Life <= 0 && !killing)
 			{
-			x = UnityEngine.Random.Range(0, 30);
+			dropRoll = UnityEngine.Random.Range(0, 30);
 			Kill();
 			}
 
 		// killing because my body is falling out of world bounds
 		if(transform.position.y < -5 || transform.position.y > 100)
 			{
-			x = UnityEngine.Random.Range(0, 30);
+			dropRoll = UnityEngine.Random.Range(0, 30);
 			Kill();
 			}
 
@@ -75,10 +75,10 @@ public class RayDamageReciever : MonoBehaviour
 			// blood fx
 			GameObject fx = (GameObject) UnityEngine.Object.Instantiate(HurtFX, transform.position, transform.rotation);
 			fx.transform.parent = gameObject.transform;
-			if(dropItem && x < 10) 
+			if(dropItem && dropRoll < 10) 
 				{			
-				m = UnityEngine.Random.Range(0, dropThis.Length);
-				I = (GameObject) UnityEngine.Object.Instantiate(dropThis[m], transform.position, Quaternion.identity);
+				dropIndex = UnityEngine.Random.Range(0, dropThis.Length);
+				droppedItem = (GameObject) UnityEngine.Object.Instantiate(dropThis[dropIndex], transform.position, Quaternion.identity);
 				}
 			if(dropBody)
 				{
@@ -92,10 +92,10 @@ public class RayDamageReciever : MonoBehaviour
 		if (Mode == hurtType.Item)
 			{
 			UnityEngine.Object.Instantiate(ExplodeFX, transform.position, transform.rotation);
-			if(dropItem && x < 10) 
+			if(dropItem && dropRoll < 10) 
 				{
-				m = UnityEngine.Random.Range(0, dropThis.Length);
-				I = (GameObject) UnityEngine.Object.Instantiate(dropThis[m], transform.position, transform.rotation);
+				dropIndex = UnityEngine.Random.Range(0, dropThis.Length);
+				droppedItem = (GameObject) UnityEngine.Object.Instantiate(dropThis[dropIndex], transform.position, transform.rotation);
 				}
 			UnityEngine.Object.Destroy(gameObject);
 			killing = false;

@@ -13,22 +13,22 @@ public class RayDamegeGiver : MonoBehaviour
 	// fire, i like both fire and bullets
 	public bool Burn;
 
-	public virtual void OnTriggerEnter (Collider Colide)
+	public virtual void OnTriggerEnter (Collider Collide)
 		{
-		if (Colide.collider != GameObject.FindWithTag("Player").collider)
+		if (Collide.collider != GameObject.FindWithTag("Player").collider)
 			{
-			Colide.collider.SendMessageUpwards("ApplyDamage", Damage, SendMessageOptions.DontRequireReceiver);
-			Colide.collider.SendMessageUpwards("Point", Colide.transform.position, SendMessageOptions.DontRequireReceiver);
+			Collide.collider.SendMessageUpwards("ApplyDamage", Damage, SendMessageOptions.DontRequireReceiver);
+			Collide.collider.SendMessageUpwards("Point", Collide.transform.position, SendMessageOptions.DontRequireReceiver);
 			if(Explosion) AreaDamage();
 			}
 		}
 
-	public virtual void OnCollisionEnter (Collision Colide)
+	public virtual void OnCollisionEnter (Collision Collide)
 		{
-		if(Colide.collider != GameObject.FindWithTag("Player").collider)
+		if(Collide.collider != GameObject.FindWithTag("Player").collider)
 			{
-			Colide.collider.SendMessageUpwards("ApplyDamage", Damage, SendMessageOptions.DontRequireReceiver);
-			Colide.collider.SendMessageUpwards("Point", Colide.transform.position, SendMessageOptions.DontRequireReceiver);
+			Collide.collider.SendMessageUpwards("ApplyDamage", Damage, SendMessageOptions.DontRequireReceiver);
+			Collide.collider.SendMessageUpwards("Point", Collide.transform.position, SendMessageOptions.DontRequireReceiver);
 			if(Explosion) AreaDamage();
 			}
 		}
@@ -37,11 +37,11 @@ public class RayDamegeGiver : MonoBehaviour
 		{
 		}
 
-	public virtual void OnTriggerStay (Collider Colide)
+	public virtual void OnTriggerStay (Collider Collide)
 		{
 		if(Burn)
 			{
-			Colide.collider.SendMessageUpwards("Point", Colide.transform.position, SendMessageOptions.DontRequireReceiver);
+			Collide.collider.SendMessageUpwards("Point", Collide.transform.position, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 

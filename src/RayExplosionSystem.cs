@@ -118,9 +118,9 @@ public class RayExplosionSystem : MonoBehaviour
 			}
 			if (colliders[i].collider && colliders[i].collider.CompareTag("Enemy"))
 			{
-				float g = 1f - Mathf.Clamp01(rangeMod / ((SphereCollider)this.transform.collider).radius);
-				g = g * Damage;
-				colliders[i].collider.SendMessageUpwards("ApplyDamage", (int) g, SendMessageOptions.DontRequireReceiver);
+				float damageTaken = 1f - Mathf.Clamp01(rangeMod / ((SphereCollider)this.transform.collider).radius);
+				damageTaken = damageTaken * Damage;
+				colliders[i].collider.SendMessageUpwards("ApplyDamage", (int) damageTaken, SendMessageOptions.DontRequireReceiver);
 				colliders[i].collider.SendMessageUpwards("Point", colliders[i].transform.position, SendMessageOptions.DontRequireReceiver);
 			}
 		}

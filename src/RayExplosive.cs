@@ -98,28 +98,28 @@ public class RayExplosive : MonoBehaviour
             audio.PlayOneShot(hitSound);
     }
 
-    public virtual void OnCollisionStay(Collision colide)
+    public virtual void OnCollisionStay(Collision collide)
     {
 
         // A sticky explosive snaps to the first contact point and becomes a child of the object it
         // touched, so it follows that object. Its physics stops, and further collisions with that
         // collider are ignored.
-        if (colide.gameObject.tag != "Explosion" && colide.gameObject.tag != "Player" && sticky && colide.transform.tag != "Level")
+        if (collide.gameObject.tag != "Explosion" && collide.gameObject.tag != "Player" && sticky && collide.transform.tag != "Level")
         {
-            transform.position = colide.contacts[0].point;
-            transform.parent = colide.transform;
+            transform.position = collide.contacts[0].point;
+            transform.parent = collide.transform;
             transform.rigidbody.velocity = Vector3.zero;
             transform.rigidbody.freezeRotation = true;
             transform.rigidbody.useGravity = false;
 
-            Physics.IgnoreCollision(transform.collider, colide.transform.collider);
+            Physics.IgnoreCollision(transform.collider, collide.transform.collider);
         }
     }
 
 
-    public virtual void OnCollisionEnter(Collision colide)
+    public virtual void OnCollisionEnter(Collision collide)
     {
-        if (colide.gameObject.tag != "Player")
+        if (collide.gameObject.tag != "Player")
             if (Mode == nadeType.Impact)
                 Explode();
     }

@@ -10,11 +10,11 @@ using System.Collections;
 public class RayExplosiveLauncher : MonoBehaviour
 {
     /// <summary>
-    /// explosive and counts are parallel arrays indexed by i, so counts needs at least as many
-    /// entries as explosive.
+    /// explosive and counts are parallel arrays indexed by selected, so counts needs at least as
+    /// many entries as explosive.
     /// </summary>
     public Rigidbody[] explosive;
-    private int i;
+    private int selected;
     public int[] counts;
     private int count;
 
@@ -37,13 +37,13 @@ public class RayExplosiveLauncher : MonoBehaviour
         deselectWeapon();
 
         Power = MinSpeed;
-        count = counts[i];
+        count = counts[selected];
     }
 
     public virtual void Update()
     {
         // count mirrors the selected type's ammo every frame, for Fire and the HUD.
-        count = counts[i];
+        count = counts[selected];
 
         if (gunActive == true)
         {
@@ -63,10 +63,10 @@ public class RayExplosiveLauncher : MonoBehaviour
 
             if (Input.GetKeyDown("x"))
             {
-                // The index wraps around. With three types, pressing X at i = 2 returns to 0.
-                if (i + 1 <= explosive.Length - 1)
-                { i += 1; }
-                else if (i + 1 > explosive.Length - 1) i = 0;
+                // The index wraps around. With three types, pressing X at selected = 2 returns to 0.
+                if (selected + 1 <= explosive.Length - 1)
+                { selected += 1; }
+                else if (selected + 1 > explosive.Length - 1) selected = 0;
 
             }
 
@@ -81,8 +81,8 @@ public class RayExplosiveLauncher : MonoBehaviour
             throwing = true;
             Vector3 pos = ThrowPos.transform.position + new Vector3(0, 0, 0.01f);
 
-            int thrown = i;
-            Rigidbody release = (Rigidbody)Instantiate(explosive[i], pos, ThrowPos.transform.rotation);
+            int thrown = selected;
+            Rigidbody release = (Rigidbody)Instantiate(explosive[selected], pos, ThrowPos.transform.rotation);
             release.velocity = transform.forward * Power;
             // throwing stays true through the ThrowRate wait, which blocks both charging and
             // release. Ammo is only taken after the wait, from the type that was thrown.
@@ -145,9 +145,9 @@ public class RayExplosiveLauncher : MonoBehaviour
             GUI.Box(new Rect(Screen.width - 150, Screen.height - 60, Power * 2, 20), new GUIContent(""));
 
 
-            GUI.Box(new Rect(Screen.width - 190, Screen.height - 60, 30, 20), new GUIContent("" + (i + 1)));
+            GUI.Box(new Rect(Screen.width - 190, Screen.height - 60, 30, 20), new GUIContent("" + (selected + 1)));
 
-            GUI.Box(new Rect(50, Screen.height - 30, 100, 20), new GUIContent(explosive[i].name));
+            GUI.Box(new Rect(50, Screen.height - 30, 100, 20), new GUIContent(explosive[selected].name));
 
         }
 

@@ -66,22 +66,22 @@ public class RayGunMelee : MonoBehaviour
         striking = false;
     }
 
-    public virtual void OnTriggerStay(Collider colide)
+    public virtual void OnTriggerStay(Collider collide)
     {
         // OnTriggerStay runs every physics step while the colliders overlap, so one 0.1-second
         // stab can apply Damage more than once.
-        if (colide.collider.CompareTag("Enemy"))
+        if (collide.collider.CompareTag("Enemy"))
         {
             if (striking)
             {
                 // DontRequireReceiver lets hits on objects with no ApplyDamage handler pass
                 // without an error.
-                colide.collider.SendMessageUpwards("ApplyDamage", Damage, SendMessageOptions.DontRequireReceiver);
-                colide.collider.SendMessageUpwards("Point", colide.ClosestPointOnBounds(transform.position), SendMessageOptions.DontRequireReceiver);
+                collide.collider.SendMessageUpwards("ApplyDamage", Damage, SendMessageOptions.DontRequireReceiver);
+                collide.collider.SendMessageUpwards("Point", collide.ClosestPointOnBounds(transform.position), SendMessageOptions.DontRequireReceiver);
                 Instantiate(Blood, transform.position, transform.rotation);
             }
         }
-        else if (colide.collider.CompareTag("Level"))
+        else if (collide.collider.CompareTag("Level"))
         {
             if (striking)
             {

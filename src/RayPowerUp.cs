@@ -32,9 +32,9 @@ public class RayPowerUp : MonoBehaviour
 			UnityEngine.Object.Destroy(this.gameObject);
 		}
 	}
-	public virtual void OnTriggerStay (Collider colide)
+	public virtual void OnTriggerStay (Collider collide)
 	{
-		if (colide.collider.CompareTag("Player")){
+		if (collide.collider.CompareTag("Player")){
 			this.onContact = true;
 			if(Input.GetButtonDown("Action") && !this.spawning)
 			{

@@ -29,9 +29,9 @@ public class RayWeaponsPickUp : MonoBehaviour
 		}
 	}
 
-	public virtual void OnTriggerStay (Collider colide)
+	public virtual void OnTriggerStay (Collider collide)
 	{
-		if (colide.CompareTag ("Player"))
+		if (collide.CompareTag ("Player"))
 		{
 			onTrig = true;
 			if ((Input.GetButtonDown ("Action")))

@@ -100,10 +100,10 @@ public class RayWeaponsSelect : MonoBehaviour
                 myTransform.localPosition = position;
             }
         }
-        WallChek();
+        WallCheck();
     }
 
-	public virtual void WallChek()
+	public virtual void WallCheck()
 	{
 		RaycastHit hit;
 		fwd = myTransform.root.TransformDirection(Vector3.forward);

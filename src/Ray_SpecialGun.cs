@@ -30,7 +30,7 @@ public class RaySpecialGun : MonoBehaviour
 	public int chargeWait= 5;
 	private bool charging;
 	public float Power= 100;
-	private int ppower;
+	private int startPower;
 	public float range= 100;
 	public float Damage= 50;
 	public AudioClip ReleaseSound;
@@ -42,7 +42,7 @@ public class RaySpecialGun : MonoBehaviour
 	public virtual void Start ()
 	{
 		gameObject.AddComponent (typeof(AudioSource));
-		ppower = (int)Power;
+		startPower = (int)Power;
 		
 	}
 
@@ -56,7 +56,7 @@ public class RaySpecialGun : MonoBehaviour
 	{
 		charging = true;
 		yield return new WaitForSeconds (chargeWait);
-		for (int x = 0; x<ppower; x++) {
+		for (int x = 0; x<startPower; x++) {
 			Power += 1;
 			yield return new WaitForSeconds (0.5f);
 		}
@@ -115,7 +115,7 @@ public class RaySpecialGun : MonoBehaviour
 							Gravity.rigid.transform.rotation = Quaternion.Slerp (Gravity.rigid.transform.rotation, transform.rotation, Time.deltaTime * 5);
 						}
 						if (Input.GetButtonUp ("Fire1"))
-							LunchObject (Gravity.nowForce);
+							LaunchObject (Gravity.nowForce);
 						if (Input.GetButton ("Fire1") && Gravity.nowForce < Gravity.maxForce)
 							Gravity.nowForce += Gravity.minForce * Time.deltaTime * 5;
 					}
@@ -169,7 +169,7 @@ public class RaySpecialGun : MonoBehaviour
 				hit.collider.transform.root.Translate(-transform.forward * Time.deltaTime);
 	}
 
-	public virtual void LunchObject (float force)
+	public virtual void LaunchObject (float force)
 	{
 		if (Power > 0)
 		{

@@ -86,8 +86,8 @@ public class ViralAiController : MonoBehaviour
 	public virtual Vector3 Spread(float amount)
 	{
 		float x = (1f - 2f * UnityEngine.Random.value) * amount;
-		float z = (1f - 2f * UnityEngine.Random.value) * amount;
-		return gun.shootPos.transform.TransformDirection(new Vector3(x, z, 1));
+		float y = (1f - 2f * UnityEngine.Random.value) * amount;
+		return gun.shootPos.transform.TransformDirection(new Vector3(x, y, 1));
 	}
 
 	public virtual void Awake()
