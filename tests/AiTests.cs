@@ -98,7 +98,7 @@ public class AiTests
 		Arena();
 		var body = Levels.Make("Body", null, new Vector3(0, 1, 0));
 		var particles = Levels.Prefab("BloodParticles");
-		var emitter = Levels.Add<ParticleEmitter>(Levels.Make("Spray", particles.transform));
+		Levels.Add<ParticleEmitter>(Levels.Make("Spray", particles.transform));
 		var pool = Levels.Prefab("BloodPool");
 		Levels.Add<Renderer>(pool);
 		var blood = Levels.Add<ViralTopBlood>(body);
