@@ -44,7 +44,7 @@ public class GunBobber : MonoBehaviour
     /// </summary>
     Quaternion originalRot;
 
-    Vector3 directionVector = new Vector3(0, 0, 0);
+    Vector3 directionVector = Vector3.zero;
 
     float mouseHDirection;
     float mouseVDirection;

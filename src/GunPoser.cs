@@ -55,7 +55,7 @@ public class GunPoser : MonoBehaviour
         controller = (PlayerController)transform.root.GetComponent(typeof(PlayerController));
         self = transform;
         self.localPosition = HipPos;
-        currRot = Quaternion.Euler(0, 0, 0);
+        currRot = Quaternion.identity;
         cmra = GameObject.FindWithTag("MainCamera");
         Guns = GetComponentsInChildren(typeof(Renderer));
     }
