@@ -89,9 +89,8 @@ public class RayExplosionSystem : MonoBehaviour
 	public virtual void sprayChunks ()
 	{
 		for(int i = 0; i < chunkCount; i++){
-			float rand;
 			Vector3 Direction = UnityEngine.Random.insideUnitSphere * 5;
-			rand = UnityEngine.Random.Range(-0.5f, 0.5f);
+			float rand = UnityEngine.Random.Range(-0.5f, 0.5f);
 			var Position = new Vector3(Pos.x + rand, Pos.y + i / 2f / chunkCount, Pos.z + rand);
 			var chunk = (Rigidbody)UnityEngine.Object.Instantiate(this.chunk, Position, UnityEngine.Random.rotation);
 			chunk.AddForce(Direction * 5);
